@@ -7,6 +7,8 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Transacoes;
 using Entidades;
+using Associado = Entidades.Associado;
+using Login = Transacoes.Login;
 
 namespace PortalBelrevex
 {

@@ -27,7 +27,7 @@ namespace PortalBelrevex{
 
 		private TelosSessionContext GetSession()
 		{
-			TelosApplicationContext objAppContext = new TelosApplicationContext();
+			Telos.Context.TelosApplicationContext objAppContext = new Telos.Context.TelosApplicationContext();
 			TelosSessionContext objSessContext = new TelosSessionContext(objAppContext);
 			// All portal calls run under the single "portal" user, not as the member who is logged
 			// in.
