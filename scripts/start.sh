@@ -16,6 +16,8 @@ if [ -z "$versao" ]; then
 fi
 pg_ctlcluster "$versao" main start 2>/dev/null || true
 until su postgres -c "psql -qtAc 'SELECT 1'" >/dev/null 2>&1; do sleep 1; done
+# BANCO_NOVO=1 (the tests) loads the database anew from the two files.
+[ -z "$BANCO_NOVO" ] || su postgres -c "dropdb --if-exists --force belrevex"
 if ! su postgres -c "psql -qtAc \"SELECT 1 FROM pg_database WHERE datname='belrevex'\"" | grep -q 1; then
   su postgres -c "psql -q -c \"CREATE ROLE belrevex LOGIN PASSWORD 'belrevex'\"" 2>/dev/null || true
   su postgres -c "createdb -O belrevex belrevex"
@@ -24,8 +26,9 @@ if ! su postgres -c "psql -qtAc \"SELECT 1 FROM pg_database WHERE datname='belre
   done
 fi
 
-# ASP.NET under Mono (FastCGI) behind nginx
+# ASP.NET under Mono (FastCGI) behind nginx; restarted with a new database, whose drop broke its pooled connections
 vivo() { [ -f "$run/$1.pid" ] && kill -0 "$(cat "$run/$1.pid")" 2>/dev/null; }
+if [ -n "$BANCO_NOVO" ] && vivo fastcgi; then kill "$(cat "$run/fastcgi.pid")"; sleep 2; fi
 if ! vivo fastcgi; then
   MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$raiz/src/" /socket=tcp:127.0.0.1:9000 \
     >"$run/fastcgi.log" 2>&1 &

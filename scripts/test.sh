@@ -3,7 +3,7 @@
 # Prints "N passed, N failed" and exits non-zero when a test fails.
 set -e
 raiz=$(cd "$(dirname "$0")/.." && pwd)
-bash "$raiz/scripts/start.sh"
+BANCO_NOVO=1 bash "$raiz/scripts/start.sh"
 (cd "$raiz/tests" && dotnet build -nologo -v q >"$raiz/.run/build-tests.log" 2>&1) || { cat "$raiz/.run/build-tests.log"; exit 1; }
 set +e
 mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe "$raiz/tests/bin/PortalBelrevex.Tests.dll" -noshadow | tee "$raiz/.run/tests.log"

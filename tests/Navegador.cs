@@ -56,7 +56,7 @@ namespace PortalBelrevex.Tests
             Dictionary<string, string> formulario = new Dictionary<string, string>();
             foreach (Match m in Regex.Matches(Html, "<input[^>]*type=\"(hidden|text)\"[^>]*>"))
             {
-                string nome = Atributo(m.Value, "name");
+                string nome = m.Value.Contains("disabled=") ? null : Atributo(m.Value, "name");
                 if (nome != null) formulario[nome] = HttpUtility.HtmlDecode(Atributo(m.Value, "value") ?? "");
             }
             foreach (Match m in Regex.Matches(Html, "<select[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))

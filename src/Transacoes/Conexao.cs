@@ -32,5 +32,12 @@ namespace Transacoes
                 new NpgsqlDataAdapter(Comando(conexao, sql, valores)).Fill(resultado, tabela);
             return resultado;
         }
+
+        /// <summary>Executa o comando (parâmetros @p0, @p1, ...) e devolve quantas linhas ele alterou.</summary>
+        internal static int Executa(string sql, params object[] valores)
+        {
+            using (NpgsqlConnection conexao = Abre())
+                return Comando(conexao, sql, valores).ExecuteNonQuery();
+        }
     }
 }

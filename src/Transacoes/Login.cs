@@ -10,7 +10,7 @@ namespace Transacoes
         /// Procura o associado no Saturno (matrícula, CPF e data de nascimento) e preenche nome,
         /// Uregi, endereços, telefones e e-mails.
         /// </summary>
-        public bool RealizaLoginSaturno(Associado associado)
+        public bool RealizaLoginSaturno(Entidades.Associado associado)
         {
             try
             {
@@ -75,7 +75,7 @@ namespace Transacoes
         /// <summary>
         /// Procura o associado no Tethys e preenche salário, fundos e a permissão de simular empréstimo.
         /// </summary>
-        public bool RealizaLoginTethys(Associado associado)
+        public bool RealizaLoginTethys(Entidades.Associado associado)
         {
             try
             {
