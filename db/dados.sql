@@ -35,3 +35,31 @@ INSERT INTO tethys.associado (matricula, cpf, data_nascimento, nome, salario, si
  ('1001','52998224725','1970-03-15','Maria da Silva Souza',8500.00,true);
 
 INSERT INTO tethys.associado_fundo (matricula, fundo) VALUES ('1001',1),('1001',2);
+
+-- Health plan of member 1001: titular and one dependant, usage in 11/2025, charges paid through 2025 and two open ones.
+UPDATE saturno.associado SET operadora = 'CERES' WHERE matricula = '1001';
+INSERT INTO saturno.beneficiario (codigo_cartao, matricula, nome, cpf, tipo, data_nascimento, mensalidade) VALUES
+ ('1001000','1001','Maria da Silva Souza','52998224725',1,'1970-03-15',420.00),
+ ('1001001','1001','Pedro Souza','11144477735',2,'2010-05-12',210.00);
+INSERT INTO saturno.utilizacao (codigo_cartao, competencia, realizacao, executante, codigo_servico, descricao_servico, valor, perc_part) VALUES
+ ('1001000','202511','2025-11-04','Clínica Vida Plena',10101012,'Consulta em consultório',150.00,20.00),
+ ('1001001','202511','2025-11-18','Laboratório Central',40304361,'Hemograma completo',80.00,30.00);
+INSERT INTO saturno.cobranca (documento, matricula, competencia, vencimento, pagamento, taxa_unimed, coparticipacao, odontologia, seguro_vida)
+ SELECT to_char(make_date(2025, m, 1), 'YYYYMM') || '1001', '1001', to_char(make_date(2025, m, 1), 'YYYYMM'),
+        make_date(2025, m, 10), make_date(2025, m, 8), 35.00, CASE m WHEN 11 THEN 54.00 ELSE 0 END, 29.90, 15.00
+ FROM generate_series(1, 12) m;
+INSERT INTO saturno.cobranca (documento, matricula, competencia, vencimento, pagamento, taxa_unimed, coparticipacao, odontologia, seguro_vida) VALUES
+ ('2026111001','1001','202611','2026-11-10',NULL,35.00,0,29.90,15.00),
+ ('2026121001','1001','202612','2026-12-10',NULL,35.00,0,29.90,15.00);
+
+-- Loans of member 1001: fund 1, granted 06/2024 and paid off in 2025; fund 2, granted 03/2025 and open.
+INSERT INTO tethys.emprestimo (numero, matricula, fundo, data_concessao, valor_concedido, status, taxas, num_parcelas, valor_parcela) VALUES
+ (501,'1001',1,'2024-06-10',6000.00,2,60.00,12,550.08),
+ (502,'1001',2,'2025-03-05',10000.00,1,100.00,24,499.24);
+INSERT INTO tethys.parcela (emprestimo, numero, vencimento, pagamento, amortizacao, juros)
+ SELECT 501, n, (date '2024-06-10' + n * interval '1 month')::date, (date '2024-06-10' + n * interval '1 month')::date,
+        500.00, 50.08 FROM generate_series(1, 12) n;
+INSERT INTO tethys.parcela (emprestimo, numero, vencimento, pagamento, amortizacao, juros)
+ SELECT 502, n, (date '2025-03-05' + n * interval '1 month')::date,
+        CASE WHEN n <= 9 THEN (date '2025-03-05' + n * interval '1 month')::date END,
+        416.67, 82.57 FROM generate_series(1, 24) n;

@@ -3,8 +3,11 @@
 # Prints "N passed, N failed" and exits non-zero when a test fails.
 set -e
 raiz=$(cd "$(dirname "$0")/.." && pwd)
-BANCO_NOVO=1 bash "$raiz/scripts/start.sh"
+bash "$raiz/scripts/setup.sh"
+mkdir -p "$raiz/.run"
+# Built before the start, since the build writes the site's bin/ too, and a change there restarts the site.
 (cd "$raiz/tests" && dotnet build -nologo -v q >"$raiz/.run/build-tests.log" 2>&1) || { cat "$raiz/.run/build-tests.log"; exit 1; }
+BANCO_NOVO=1 bash "$raiz/scripts/start.sh"
 set +e
 mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe "$raiz/tests/bin/PortalBelrevex.Tests.dll" -noshadow | tee "$raiz/.run/tests.log"
 set -e

@@ -89,12 +89,16 @@ namespace CrystalDecisions.CrystalReports.Engine
             List<string> quebradas = new List<string>();
             foreach (string linha in linhas)
             {
+                // Linhas longas quebram depois de um "; ", e a continuação começa com três espaços.
                 string resto = linha;
-                do
+                while (resto.Length > 100)
                 {
-                    quebradas.Add(resto.Length > 100 ? resto.Substring(0, 100) : resto);
-                    resto = resto.Length > 100 ? "   " + resto.Substring(100) : "";
-                } while (resto.Length > 0);
+                    int corte = resto.LastIndexOf("; ", 99) + 1;
+                    if (corte < 10) corte = 100;
+                    quebradas.Add(resto.Substring(0, corte));
+                    resto = "   " + resto.Substring(corte).TrimStart();
+                }
+                quebradas.Add(resto);
             }
 
             List<string> objetos = new List<string>();

@@ -126,7 +126,8 @@ namespace PortalBelrevex.Tests
             File.WriteAllBytes(arquivo, Bytes);
             var processo = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("pdftotext", "-layout \"" + arquivo + "\" -")
                 { RedirectStandardOutput = true, UseShellExecute = false, StandardOutputEncoding = Encoding.UTF8 });
-            string texto = processo.StandardOutput.ReadToEnd();
+            // A row that the report wrapped goes on in a line that starts with three spaces.
+            string texto = Regex.Replace(processo.StandardOutput.ReadToEnd(), ";\\s*\\n {3}", "; ");
             processo.WaitForExit();
             File.Delete(arquivo);
             return texto;
