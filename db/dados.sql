@@ -29,7 +29,9 @@ INSERT INTO saturno.telefone (matricula, tipo, ddd, numero) VALUES
 
 INSERT INTO saturno.email (matricula, email) VALUES ('1001','maria.souza@exemplo.com.br');
 
-INSERT INTO tethys.fundo (codigo, nome) VALUES (1,'Fundo de Empréstimo I'),(2,'Fundo de Empréstimo II');
+INSERT INTO tethys.fundo (codigo, nome, taxa_fqm, taxa_mensal, margem_consignavel) VALUES
+ (1,'Fundo de Empréstimo I',0.0200,0.0150,0.30),(2,'Fundo de Empréstimo II',0.0250,0.0120,0.30);
+INSERT INTO tethys.tr (competencia, taxa) VALUES ('202510',0.1702),('202511',0.1738);
 
 INSERT INTO tethys.associado (matricula, cpf, data_nascimento, nome, salario, simular_emprestimo) VALUES
  ('1001','52998224725','1970-03-15','Maria da Silva Souza',8500.00,true);

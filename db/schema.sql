@@ -91,9 +91,20 @@ CREATE TABLE saturno.cobranca (
     UNIQUE (matricula, competencia)
 );
 
+-- A fund's rates: FQM fee over the amount lent, monthly interest, and the share of the net salary
+-- that an instalment may take (consignable margin).
 CREATE TABLE tethys.fundo (
-    codigo integer PRIMARY KEY,
-    nome   varchar(60) NOT NULL
+    codigo             integer PRIMARY KEY,
+    nome               varchar(60) NOT NULL,
+    taxa_fqm           numeric(6,4) NOT NULL,
+    taxa_mensal        numeric(6,4) NOT NULL,
+    margem_consignavel numeric(4,2) NOT NULL
+);
+
+-- Monthly TR (taxa referencial), in percent.
+CREATE TABLE tethys.tr (
+    competencia char(6) PRIMARY KEY,
+    taxa        numeric(8,4) NOT NULL
 );
 
 CREATE TABLE tethys.associado (
