@@ -12,3 +12,11 @@ if [ -n "$faltam" ]; then
   apt-get update -qq
   apt-get install -y -qq $faltam >/dev/null
 fi
+
+# Certificate of the local mail server (stubs/smtp.py) for localhost, trusted by the system and Mono.
+cert=/usr/local/share/ca-certificates/belrevex-smtp.crt
+if [ ! -f "$cert" ] || [ ! -f /etc/ssl/private/belrevex-smtp.key ]; then
+  openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj "/CN=localhost" -addext "subjectAltName=DNS:localhost" \
+    -keyout /etc/ssl/private/belrevex-smtp.key -out "$cert" 2>/dev/null
+  update-ca-certificates >/dev/null 2>&1
+fi

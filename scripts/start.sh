@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Starts the portal: PostgreSQL (creating and loading the database when it is missing),
-# fastcgi-mono-server4 and nginx on 127.0.0.1:8080. Prints the address.
+# fastcgi-mono-server4, nginx on 127.0.0.1:8080 and the mail server stand-in. Prints the address.
 set -e
 raiz=$(cd "$(dirname "$0")/.." && pwd)
 run="$raiz/.run"
@@ -33,6 +33,13 @@ if ! vivo fastcgi; then
   MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$raiz/src/" /socket=tcp:127.0.0.1:9000 \
     >"$run/fastcgi.log" 2>&1 &
   echo $! >"$run/fastcgi.pid"
+fi
+# Mail server stand-in for the contact form; messages land in .run/correio
+if ! vivo smtp; then
+  nohup /usr/bin/python3 "$raiz/stubs/smtp.py" --porta 8025 --pasta "$run/correio" \
+    --cert /usr/local/share/ca-certificates/belrevex-smtp.crt --chave /etc/ssl/private/belrevex-smtp.key \
+    --usuario portal@belrevex.local --senha portal >"$run/smtp.log" 2>&1 &
+  echo $! >"$run/smtp.pid"
 fi
 cat >"$run/nginx.conf" <<CONF
 pid $run/nginx.pid;
