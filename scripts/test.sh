@@ -9,7 +9,8 @@ mkdir -p "$raiz/.run"
 (cd "$raiz/tests" && dotnet build -nologo -v q >"$raiz/.run/build-tests.log" 2>&1) || { cat "$raiz/.run/build-tests.log"; exit 1; }
 BANCO_NOVO=1 bash "$raiz/scripts/start.sh"
 set +e
-mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe "$raiz/tests/bin/PortalBelrevex.Tests.dll" -noshadow | tee "$raiz/.run/tests.log"
+pacotes=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
+mono "$pacotes/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe" "$raiz/tests/bin/PortalBelrevex.Tests.dll" -noshadow | tee "$raiz/.run/tests.log"
 set -e
 linha=$(grep -E "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+" "$raiz/.run/tests.log" | tail -1)
 [ -n "$linha" ] || { echo "0 passed, 1 failed"; exit 1; }
