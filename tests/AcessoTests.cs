@@ -45,7 +45,7 @@ namespace PortalBelrevex.Tests
         [Fact]
         public void SairLimpaASessao()
         {
-            Navegador n = new Navegador().Entra("1001", "52998224725", "15/03/1970");
+            Navegador n = Navegador.Maria();
 
             n.Get("Default.aspx").Get("Principal.aspx");
 
@@ -55,7 +55,7 @@ namespace PortalBelrevex.Tests
         [Fact]
         public void PaginaDeDocumentosAbreParaOAssociado()
         {
-            Navegador n = new Navegador().Entra("1001", "52998224725", "15/03/1970").Get("DownloadDocumentos.aspx");
+            Navegador n = Navegador.Maria().Get("DownloadDocumentos.aspx");
 
             Assert.EndsWith("/DownloadDocumentos.aspx", n.Url);
             Assert.Contains("Documentos", n.Html);

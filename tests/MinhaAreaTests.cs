@@ -5,7 +5,6 @@ namespace PortalBelrevex.Tests
 {
     public class MinhaAreaTests
     {
-        private static Navegador Maria() { return new Navegador().Entra("1001", "52998224725", "15/03/1970"); }
         private static Navegador Joao() { return new Navegador().Entra("2002", "11144477735", "20/07/1980"); }
 
         private static Dictionary<string, string> Campos(params string[] pares)
@@ -18,7 +17,7 @@ namespace PortalBelrevex.Tests
         [Fact]
         public void AlteraAUregi()
         {
-            Navegador n = Maria().Get("ManutencaoUregi.aspx");
+            Navegador n = Navegador.Maria().Get("ManutencaoUregi.aspx");
             Assert.Contains("<option selected=\"selected\" value=\"10\">", n.Html);
 
             n.Post(Campos("cmbUregi", "30"));
@@ -32,7 +31,7 @@ namespace PortalBelrevex.Tests
         [Fact]
         public void AlteraOEnderecoETrocaACidadePelaUf()
         {
-            Navegador n = Maria().Get("ManutencaoEndereco.aspx?idx=0_1");
+            Navegador n = Navegador.Maria().Get("ManutencaoEndereco.aspx?idx=0_1");
             Assert.Contains("value=\"Rua das Acácias\"", n.Html);
             Assert.Contains("<option selected=\"selected\" value=\"7\">", n.Html);
 
@@ -52,7 +51,7 @@ namespace PortalBelrevex.Tests
         [Fact]
         public void AlteraOTelefone()
         {
-            Navegador n = Maria().Get("ManutencaoTelefone.aspx?idx=1");
+            Navegador n = Navegador.Maria().Get("ManutencaoTelefone.aspx?idx=1");
             Assert.Contains("value=\"998761234\"", n.Html);
 
             n.Post(Campos("txtDDD", "11", "txtNumero", "99123-4567"));
@@ -66,7 +65,7 @@ namespace PortalBelrevex.Tests
         [Fact]
         public void AlteraOEmail()
         {
-            Navegador n = Maria().Get("ManutencaoEmail.aspx?idx=0");
+            Navegador n = Navegador.Maria().Get("ManutencaoEmail.aspx?idx=0");
 
             n.Post(Campos("txtEmail", "maria@novo.com.br"));
 
@@ -112,7 +111,7 @@ namespace PortalBelrevex.Tests
         [InlineData("ManutencaoEmail.aspx?idx=0", "txtEmail", "maria.exemplo.com", "Email informado é inválido.")]
         public void CampoInvalidoNaoGrava(string pagina, string campo, string valor, string mensagem)
         {
-            Navegador n = Maria().Get(pagina).Post(Campos(campo, valor));
+            Navegador n = Navegador.Maria().Get(pagina).Post(Campos(campo, valor));
 
             Assert.Equal(mensagem, n.Texto("lblMensagem"));
         }
@@ -132,7 +131,7 @@ namespace PortalBelrevex.Tests
         [Fact]
         public void RegistroAntigoNaoEncontradoApareceEmVermelho()
         {
-            Navegador n = Maria().Get("ManutencaoEndereco.aspx?idx=0_999");
+            Navegador n = Navegador.Maria().Get("ManutencaoEndereco.aspx?idx=0_999");
 
             n.Post(Campos("txtLogradouro", "Rua Qualquer"));
 

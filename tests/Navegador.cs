@@ -119,6 +119,9 @@ namespace PortalBelrevex.Tests
                 { "txtMatricula", matricula }, { "txtCpf", cpf }, { "txtDataNascimento", nascimento } });
         }
 
+        /// <summary>A browser logged in as the sample member 1001 (in Saturno and Tethys).</summary>
+        public static Navegador Maria() { return new Navegador().Entra("1001", "52998224725", "15/03/1970"); }
+
         /// <summary>The text of the PDF that the page sent back, read with pdftotext.</summary>
         public string TextoPdf()
         {

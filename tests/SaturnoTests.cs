@@ -5,11 +5,10 @@ namespace PortalBelrevex.Tests
 {
     public class SaturnoTests
     {
-        private static Navegador Maria() { return new Navegador().Entra("1001", "52998224725", "15/03/1970"); }
 
         private static Navegador Gera(string pagina, string campo, string valor)
         {
-            return Maria().Get(pagina).Post(new Dictionary<string, string> { { campo, valor } });
+            return Navegador.Maria().Get(pagina).Post(new Dictionary<string, string> { { campo, valor } });
         }
 
         [Fact]
@@ -78,7 +77,7 @@ namespace PortalBelrevex.Tests
         [Fact]
         public void SegundaViaListaAsCobrancasEmAberto()
         {
-            Navegador n = Maria().Get("SegundaViaBoleto.aspx");
+            Navegador n = Navegador.Maria().Get("SegundaViaBoleto.aspx");
 
             Assert.Contains("CNPJ Cedente: 11.222.333/0001-81", n.Html);
             Assert.Contains("<td class=texto>11/2026</td>   <td class=texto>10/11/2026</td>   <td class=texto>R$709,90</td>   <td class=texto>2026111001</td>", n.Html);

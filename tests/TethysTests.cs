@@ -5,7 +5,6 @@ namespace PortalBelrevex.Tests
 {
     public class TethysTests
     {
-        private static Navegador Maria() { return new Navegador().Entra("1001", "52998224725", "15/03/1970"); }
 
         private static Navegador Simula(Navegador n, string fundo, string liquido, string valor, string parcelas)
         {
@@ -16,7 +15,7 @@ namespace PortalBelrevex.Tests
         [Fact]
         public void ExtratoDeTodosOsFundos()
         {
-            Navegador n = Maria().Get("ExtratoEmprestimo.aspx");
+            Navegador n = Navegador.Maria().Get("ExtratoEmprestimo.aspx");
             Assert.Contains("<option selected=\"selected\" value=\"0\">Todos</option>", n.Html);
 
             string pdf = n.Post(new Dictionary<string, string>()).TextoPdf();
@@ -30,7 +29,7 @@ namespace PortalBelrevex.Tests
         [Fact]
         public void ExtratoDeUmFundo()
         {
-            string pdf = Maria().Get("ExtratoEmprestimo.aspx").Post(new Dictionary<string, string> { { "DropDownList1", "2" } }).TextoPdf();
+            string pdf = Navegador.Maria().Get("ExtratoEmprestimo.aspx").Post(new Dictionary<string, string> { { "DropDownList1", "2" } }).TextoPdf();
 
             Assert.Contains("tabela Result (1 linhas)", pdf);
             Assert.Contains("Fundo=Fundo de Empréstimo II; Emprestimo=502", pdf);
@@ -40,7 +39,7 @@ namespace PortalBelrevex.Tests
         [Fact]
         public void SimulacaoNoFundo()
         {
-            Navegador n = Simula(Maria(), "2", "6000", "9000", "3");
+            Navegador n = Simula(Navegador.Maria(), "2", "6000", "9000", "3");
 
             Assert.Equal("application/pdf", n.TipoConteudo);
             string pdf = n.TextoPdf();
@@ -60,7 +59,7 @@ namespace PortalBelrevex.Tests
         [InlineData("1", "6000", "26000", "12", "Valor de empréstimo não poderá ultrapassar a soma de 3 Salários Bruto, máximo autorizado: <strong>R$ 25500,00")]
         public void SimulacaoRecusada(string fundo, string liquido, string valor, string parcelas, string mensagem)
         {
-            Assert.Equal(mensagem, Simula(Maria(), fundo, liquido, valor, parcelas).Texto("lblMensagem"));
+            Assert.Equal(mensagem, Simula(Navegador.Maria(), fundo, liquido, valor, parcelas).Texto("lblMensagem"));
         }
 
         [Fact]

@@ -21,9 +21,9 @@ namespace Transacoes
                     "(SELECT coalesce(sum(e.valor_concedido - (SELECT coalesce(sum(p.amortizacao), 0) FROM tethys.parcela p " +
                     "  WHERE p.emprestimo = e.numero AND p.pagamento IS NOT NULL)), 0) FROM tethys.emprestimo e " +
                     "  WHERE e.matricula = a.matricula AND e.fundo = f.codigo AND e.status = 1) AS saldo, " +
-                    "(SELECT taxa FROM tethys.tr ORDER BY competencia DESC LIMIT 1) AS tr, " +
-                    "(SELECT competencia FROM tethys.tr ORDER BY competencia DESC LIMIT 1) AS competencia " +
+                    "t.taxa AS tr, t.competencia " +
                     "FROM tethys.associado a JOIN tethys.associado_fundo af ON af.matricula = a.matricula JOIN tethys.fundo f ON f.codigo = af.fundo " +
+                    "LEFT JOIN LATERAL (SELECT taxa, competencia FROM tethys.tr ORDER BY competencia DESC LIMIT 1) t ON true " +
                     "WHERE a.matricula = @p0 AND f.codigo = @p1", simulacao.Matricula, Convert.ToInt32(simulacao.Fundo));
                 if (dados.Tables[0].Rows.Count == 0)
                     throw new Exception("Associado não participa do fundo " + simulacao.Fundo + ".");
