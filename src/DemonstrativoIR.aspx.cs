@@ -75,7 +75,7 @@ namespace PortalBelrevex
                 else
                     simulacao.Enabled = false;
 
-                InfoSessao info = new InfoSessao();
+                InfoSessao info = infoSessao = new InfoSessao();
                 Functions funcoes = new Functions();
 
                 info.Contexto = funcoes.ObtemContexto();
@@ -134,6 +134,7 @@ namespace PortalBelrevex
                 subRelsSaturno.Add("RptPagamentosEfetuadosDep.rpt", dsSaturnoSub);
                 subRelsSaturno.Add("RptPagamentosEfetuadosDepSum.rpt", dsSaturnoSub);
 
+                subRelsSaturno.Add("RptSubHeader.rpt", DataSetHeader("Belrevex", "", "Demonstrativo de IR"));
                 if (dsTethys.Tables.Count > 0)
                     subRelsSaturno.Add("RptSubRelDemonstraIRFinanciamento.rpt", dsTethys);
 

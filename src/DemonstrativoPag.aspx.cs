@@ -78,7 +78,7 @@ namespace PortalBelrevex
                     simulacao.Enabled = false;
 
                 //recupera as variáveis de ambiente
-                InfoSessao infoSessao = new InfoSessao();
+                infoSessao = new InfoSessao();
 
                 //recupera o livewire
                 Functions funcoes = new Functions();
@@ -135,7 +135,7 @@ namespace PortalBelrevex
                     documentDefs = new TelosArrayList(10);
                     documentPars = new TelosHashTable();
                     string _arqFinal = "";
-                    _arqFinal = GenerateReport(dsRes, "RptDemonstrativoPagAssociado.rpt", null, documentPars);
+                    _arqFinal = GenerateReport(dsRes, "RptDemonstrativoPagAssociado.rpt", new TelosHashTable { { "RptSubHeader.rpt", DataSetHeader("Belrevex", "", "Demonstrativo de Pagamento") } }, documentPars);
 
                     string _arquivo = Server.MapPath("Report/" + _arqFinal);
                     try

@@ -160,7 +160,7 @@ namespace PortalBelrevex
 					this.documentPars["NomeOperadora"] = "Belrevex";
 					this.documentPars["ComplNomeOperadora"] = "";
 					//Gera o report
-					string strFileReport = this.GenerateReport(dsResult, "RptExtratoEmpAssociado.rpt", null, this.documentPars);
+					string strFileReport = this.GenerateReport(dsResult, "RptExtratoEmpAssociado.rpt", subReports, this.documentPars);
 					// MapPath resolves "Report/" relative to this page's folder. This must be the
 					// same folder GenerateReport exported to, or the read fails.
 					string strPath = Server.MapPath("Report/" + strFileReport);

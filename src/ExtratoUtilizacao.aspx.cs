@@ -73,7 +73,7 @@ namespace PortalBelrevex
 				else
 					simulacao.Enabled = false;
 
-				InfoSessao infoSessao = new InfoSessao();
+				infoSessao = new InfoSessao();
 				Functions funcoes = new Functions();
 				infoSessao.Contexto = funcoes.ObtemContexto();
 				Session["InfoSessao"] = infoSessao;
@@ -126,16 +126,17 @@ namespace PortalBelrevex
 					documentPars["UltimaMatricula"] = "";
 
 					String arquivo = "";
+					Telos.Collections.TelosHashTable subReports = new Telos.Collections.TelosHashTable { { "RptSubHeader.rpt", DataSetHeader("Belrevex", "", "Extrato de Utilização") } };
 					switch (operadora)
 					{
 						case "CERES":
-							arquivo = GenerateReport(ds, "RptUtilizacaoBeneficiario.rpt", null, documentPars);
+							arquivo = GenerateReport(ds, "RptUtilizacaoBeneficiario.rpt", subReports, documentPars);
 							break;
 						case "EMATER":
-							arquivo = GenerateReport(ds, "RptUtilizacaoBeneficiario.rpt", null, documentPars);
+							arquivo = GenerateReport(ds, "RptUtilizacaoBeneficiario.rpt", subReports, documentPars);
 							break;
 						case "DEMAIS":
-							arquivo = GenerateReport(ds, "RptUtilizacaoBeneficiario.rpt", null, documentPars);
+							arquivo = GenerateReport(ds, "RptUtilizacaoBeneficiario.rpt", subReports, documentPars);
 							break;
 					}
 

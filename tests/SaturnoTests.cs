@@ -23,6 +23,7 @@ namespace PortalBelrevex.Tests
             Assert.Contains("ValorServicoTaxas=150,00; PercPart=20,00; ValorPagoAssociado=30,00", pdf);
             Assert.Contains("CodigoCartao=1001001; Nome=Pedro Souza; Tipo=2; MesReferencia=11/2025", pdf);
             Assert.Contains("ValorPagoAssociado=24,00", pdf);
+            Assert.Contains("LogoMarcaOperadora=(imagem de", pdf);
         }
 
         [Fact]
@@ -35,6 +36,7 @@ namespace PortalBelrevex.Tests
             // MinhaAreaTests may change the e-mail and the address meanwhile.
             Assert.Matches("CPF=52998224725; Email=maria[^;]*@[^;]*; Telefone=\\(61\\) 33214567; Endereco=[^;]+ - CEP ", pdf);
             Assert.Contains("MensalidadeTitular=420,00; MensalidadeDependente=210,00; TaxaUnimed=35,00; Coparticipacao=54,00; Odontologia=29,90; SeguroVida=15,00", pdf);
+            Assert.Contains("LogoMarcaOperadora=(imagem de", pdf);
         }
 
         [Theory]
@@ -62,6 +64,7 @@ namespace PortalBelrevex.Tests
             Assert.Contains("Titular=Pedro Souza", pdf);
             Assert.Contains("DataNasc=12/05/2010", pdf);
             Assert.Contains("RptSubRelDemonstraIRFinanciamento.rpt - tabela result (15 linhas)", pdf);
+            Assert.Contains("LogoMarcaOperadora=(imagem de", pdf);
         }
 
         [Fact]
@@ -72,6 +75,7 @@ namespace PortalBelrevex.Tests
             Assert.Contains("Relatório: RptRelDemonstraIRFinanciamento.rpt", pdf);
             Assert.Contains("tabela result (6 linhas)", pdf);
             Assert.Contains("Emprestimo=501; Fundo=Fundo de Empréstimo I; Parcela=6; DataPagamento=10/12/2024; ValorPago=550,08; Juros=50,08", pdf);
+            Assert.Contains("logo=(imagem de", pdf);
         }
 
         [Fact]

@@ -24,6 +24,7 @@ namespace PortalBelrevex.Tests
             Assert.Contains("Fundo=Fundo de Empréstimo I; Emprestimo=501; DataSolicitacao=; DataConcessao=10/06/2024; ValorSolicitado=; ValorConcedido=6000,00; Status=2; Amortizacao=6000,00", pdf);
             Assert.Contains("NumParcelas=12; Total=; QtdParcelas=12; ValorParcela=550,08; Valor=0,00", pdf);
             Assert.Contains("Emprestimo=502", pdf);
+            Assert.Contains("LogoMarcaOperadora=(imagem de", pdf);
         }
 
         [Fact]
