@@ -135,6 +135,7 @@ namespace PortalBelrevex
                 subRelsSaturno.Add("RptPagamentosEfetuadosDepSum.rpt", dsSaturnoSub);
 
                 subRelsSaturno.Add("RptSubHeader.rpt", DataSetHeader("Belrevex", "", "Demonstrativo de IR"));
+                subRelsSaturno.Add("RptSubHeaderRodape.rpt", DataSetFooter("Rótulo Rodapé", "Versão", "Demonstrativo de IR"));
                 if (dsTethys.Tables.Count > 0)
                     subRelsSaturno.Add("RptSubRelDemonstraIRFinanciamento.rpt", dsTethys);
 

@@ -109,7 +109,7 @@ namespace PortalBelrevex
 				else
 					simulacao.Enabled = false;
 
-				InfoSessao infoSessao = new InfoSessao();
+				infoSessao = new InfoSessao();
 				Functions functions  = new Functions();
 				infoSessao.Contexto  = functions.ObtemContexto();
 
@@ -198,6 +198,8 @@ namespace PortalBelrevex
 				// The key must match the subreport's name inside RptSimulacaoEmprestimo.rpt,
 				// because OpenSubreport looks it up by that name.
 				subReports.Add("RptSubRelSimulacaoEmprestimo.rpt",dsSub);
+				subReports.Add("RptSubHeader.rpt", DataSetHeader("Belrevex", "", "Simulação de Empréstimo"));
+				subReports.Add("RptSubHeaderRodape.rpt", DataSetFooter("Rótulo Rodapé", "Versão", "Simulação de Empréstimo"));
 				
 				
 

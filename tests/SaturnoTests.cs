@@ -65,6 +65,7 @@ namespace PortalBelrevex.Tests
             Assert.Contains("DataNasc=12/05/2010", pdf);
             Assert.Contains("RptSubRelDemonstraIRFinanciamento.rpt - tabela result (15 linhas)", pdf);
             Assert.Contains("LogoMarcaOperadora=(imagem de", pdf);
+            Assert.Contains("RotuloRodape=Rótulo Rodapé; Versao=Versão; NomeRpt=Demonstrativo de IR", pdf);
         }
 
         [Fact]

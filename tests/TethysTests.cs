@@ -52,6 +52,7 @@ namespace PortalBelrevex.Tests
             Assert.Contains("RptSubRelSimulacaoEmprestimo.rpt - tabela Result (3 linhas)", pdf);
             Assert.Contains("QtdParcelas=1; ValorPrimParcela=9108,00; MargemConsignada=Não", pdf);
             Assert.Contains("QtdParcelas=3; ValorPrimParcela=3072,29; MargemConsignada=Não", pdf);
+            Assert.Contains("NomeAplic=Belrevex; LogoMarca=(imagem de", pdf);
         }
 
         [Theory]
