@@ -27,9 +27,9 @@ namespace PortalBelrevex
                 Session.Clear();
                 Session["Associado"] = null;
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
-                throw new System.Exception(ex.Message);
+                throw;
             }
         }
 

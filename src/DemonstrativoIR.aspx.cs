@@ -88,9 +88,9 @@ namespace PortalBelrevex
                 txtMatricula.Text = ((Entidades.Associado)Session["Associado"]).Matricula;
                 txtMatricula.Enabled = false;
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
-                throw new System.Exception(ex.Message);
+                throw;
             }
         }
 
@@ -161,6 +161,8 @@ namespace PortalBelrevex
                             Response.AddHeader("content-length", arquivo.Length.ToString());
                             Response.BinaryWrite(arquivo);
                             Response.Flush();
+                            Response.SuppressContent = true;
+                            Response.End();
                         }
                     }
                     finally
@@ -209,6 +211,8 @@ namespace PortalBelrevex
                                 Response.AddHeader("content-length", arquivo.Length.ToString());
                                 Response.BinaryWrite(arquivo);
                                 Response.Flush();
+                                Response.SuppressContent = true;
+                                Response.End();
                             }
                         }
                         finally
@@ -232,9 +236,16 @@ namespace PortalBelrevex
 
         public String GenerateReport(DataSet objSet, String documentName, TelosHashTable subReports, TelosHashTable pars)
         {
-            LoadReportDocument(objSet, documentName, subReports, pars);
-            MountFileInfo();
-            SaveReportDocument(0);
+            try
+            {
+                LoadReportDocument(objSet, documentName, subReports, pars);
+                MountFileInfo();
+                SaveReportDocument(0);
+            }
+            finally
+            {
+                if (telosCrtDoc != null) telosCrtDoc.Dispose();
+            }
 
             return telosFileName;
         }
@@ -308,7 +319,7 @@ namespace PortalBelrevex
             String strSoma = "_" + Convert.ToString(telosDate.Second) + "_" +
                 Convert.ToString(Convert.ToInt32((telosDate.Hour + 1) / 3 + telosDate.Minute + telosDate.Second + 1) * 123);
 
-            telosFileName = "portal" + telosFileName + telosDocumentId + strSoma;
+            telosFileName = "portal" + telosFileName + telosDocumentId + strSoma + "_" + Guid.NewGuid().ToString("N");
             telosFilePath = CAMINHO_REPORT;
         }
         /// <summary>

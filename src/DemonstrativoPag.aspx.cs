@@ -95,9 +95,9 @@ namespace PortalBelrevex
                 txtMatricula.Text = ((Associado)Session["Associado"]).Matricula;
                 txtMatricula.Enabled = false;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                throw new Exception(ex.Message);
+                throw;
             }
 
         }
@@ -115,6 +115,7 @@ namespace PortalBelrevex
                 lblMensagem.Visible = false;
                 if (txtMatricula.Text.Trim().Length == 0) throw new Exception("Matrícula deve ser informada.");
                 if (txtCompetencia.Text.Trim().Length == 0) throw new Exception("Competência deve ser informada.");
+                if (txtCompetencia.Text.Trim().Replace(".", "").Replace("/", "").Length != 6) throw new Exception("Competência deve ser informada no formato MM/AAAA.");
 
                 entDemonstrativo.Matricula = (txtMatricula.Text.Trim().Length == 0 ? "0" : txtMatricula.Text.Trim());
                 entDemonstrativo.Competencia = txtCompetencia.Text.Trim().Replace(".", "").Replace("/", "").Substring(2, 4);
@@ -130,7 +131,7 @@ namespace PortalBelrevex
                 PreencheDataSet(demonstrativoCmn.GeraDemonstrativoPag(entDemonstrativo, out _mensagem), dsRes);
 
 
-                if (dsRes != null && dsRes.Tables.Count > 0)
+                if (dsRes != null && dsRes.Tables.Count > 0 && dsRes.Tables[0].Rows.Count > 0)
                 {
                     documentDefs = new TelosArrayList(10);
                     documentPars = new TelosHashTable();
@@ -148,6 +149,8 @@ namespace PortalBelrevex
                             Response.AddHeader("content-length", curFile.Length.ToString());
                             Response.BinaryWrite(curFile);
                             Response.Flush();
+                            Response.SuppressContent = true;
+                            Response.End();
                         }
                     }
                     finally
@@ -190,9 +193,16 @@ namespace PortalBelrevex
         public string GenerateReport(DataSet objSet, string documentName,
             TelosHashTable subReports, TelosHashTable pars)
         {
-            LoadReportDocument(objSet, documentName, subReports, pars);
-            MountFileInfo();
-            SaveReportDocument(DocumentTypes.Pdf);
+            try
+            {
+                LoadReportDocument(objSet, documentName, subReports, pars);
+                MountFileInfo();
+                SaveReportDocument(DocumentTypes.Pdf);
+            }
+            finally
+            {
+                if (this.telosCrtDoc != null) this.telosCrtDoc.Dispose();
+            }
 
            
             return this.telosFileName;
@@ -287,7 +297,7 @@ namespace PortalBelrevex
             string agoraStr = "_" + Convert.ToString(agora.Second) +
                 "_" + Convert.ToString(Convert.ToInt32(((agora.Hour + 1) / 3) + agora.Minute + agora.Second + 1) * 123);
             this.telosFileName = "portal" + this.telosFileName + this.telosDocumentId +
-                agoraStr;
+                agoraStr + "_" + Guid.NewGuid().ToString("N");
 
             this.telosFilePath = CAMINHO_REPORT;
         }

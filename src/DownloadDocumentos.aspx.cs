@@ -58,9 +58,9 @@ namespace PortalBelrevex
 				else
 					simulacao.Enabled = false;
 			}
-			catch(Exception ex)
+			catch(Exception)
 			{
-				throw new Exception(ex.Message);
+				throw;
 			}
 		}
 

@@ -109,9 +109,9 @@ namespace PortalBelrevex
 				if (!IsPostBack)
 					preencheFundos();
 			}
-			catch(Exception exc)
+			catch(Exception)
 			{
-				throw new Exception(exc.Message);
+				throw;
 			}
 		}
 
@@ -151,7 +151,7 @@ namespace PortalBelrevex
 				DataSet dsFooter = DataSetFooter("Rótulo Rodapé", "Versão", "Extrato de Empréstimo");  
 				subReports.Add("RptSubHeaderRodape.rpt", dsFooter);
 
-				if (dsResult != null && dsResult.Tables.Count > 0)
+				if (dsResult != null && dsResult.Tables.Count > 0 && dsResult.Tables[0].Rows.Count > 0)
 				{					
 					//Cria ArrayList para definições do Relatório
 					this.documentDefs = new TelosArrayList(10);
@@ -175,6 +175,8 @@ namespace PortalBelrevex
 							Response.AddHeader("content-length", nBytes.Length.ToString());
 							Response.BinaryWrite(nBytes);
 							Response.Flush();
+							Response.SuppressContent = true;
+							Response.End();
 						}
 
 					}
@@ -235,9 +237,16 @@ namespace PortalBelrevex
 		/// </summary>
 		public string GenerateReport(DataSet objSet, string documentName, TelosHashTable subReports, TelosHashTable pars)
         {
-            this.LoadReportDocument(objSet, documentName, subReports, pars);
-            this.MountFileInfo();
-            this.SaveReportDocument(0);
+            try
+            {
+                this.LoadReportDocument(objSet, documentName, subReports, pars);
+                this.MountFileInfo();
+                this.SaveReportDocument(0);
+            }
+            finally
+            {
+                if (this.telosCrtDoc != null) this.telosCrtDoc.Dispose();
+            }
             return this.telosFileName;
         }
 
@@ -306,6 +315,7 @@ namespace PortalBelrevex
                     dsData = null;
                 }
             }
+            this.SetParameters(pars, this.telosCrtDoc);
         }
 
         private void SetParameters(TelosHashTable pars, ReportDocument doc)
@@ -327,11 +337,12 @@ namespace PortalBelrevex
         {
             DateTime dtNow = DateTime.Now;
             // Worked example at 14:30:45: (14+1)/3 = 5, 5+30+45+1 = 81, 81*123 = 9963, giving
-            // "_45_9963". Two requests at the same time of day get the same suffix.
+            // "_45_9963". Two requests at the same time of day get the same suffix, so a new
+            // Guid follows it.
             string strUniqueId = "_" + Convert.ToString(dtNow.Second) + "_" + Convert.ToString(Convert.ToInt32(((dtNow.Hour + 1) / 3) + dtNow.Minute + dtNow.Second + 1) * 123);
             // On a fresh page instance both fields are empty, so the name becomes
-            // "portal_45_9963".
-            this.telosFileName = "portal" + this.telosFileName + this.telosDocumentId + strUniqueId;
+            // "portal_45_9963_" and the Guid.
+            this.telosFileName = "portal" + this.telosFileName + this.telosDocumentId + strUniqueId + "_" + Guid.NewGuid().ToString("N");
             this.telosFilePath = this.CAMINHO_REPORT;
         }
 

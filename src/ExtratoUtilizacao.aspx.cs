@@ -85,9 +85,9 @@ namespace PortalBelrevex
 				txtMatricula.Text = ((Entidades.Associado)Session["Associado"]).Matricula;
 				txtMatricula.Enabled = false;
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
-				throw new Exception(ex.Message);
+				throw;
 			}
 		}
 
@@ -107,6 +107,9 @@ namespace PortalBelrevex
 				if (txtCompetencia.Text.Trim().Length == 0)
 					throw new Exception("Competência deve ser informada.");
 
+				if (txtCompetencia.Text.Trim().Replace(".", "").Replace("/", "").Length != 6)
+					throw new Exception("Competência deve ser informada no formato MM/AAAA.");
+
 				extratoDto.Matricula = txtMatricula.Text.Trim().Length == 0 ? "0" : txtMatricula.Text.Trim();
 				extratoDto.Competencia = txtCompetencia.Text.Trim().Replace(".", "").Replace("/", "").Substring(2, 4);
 				extratoDto.Competencia += txtCompetencia.Text.Trim().Replace(".", "").Replace("/", "").Substring(0, 2);
@@ -116,7 +119,7 @@ namespace PortalBelrevex
 				String operadora = "";
 				PreencheDataSet(txExtrato.GeraExtratoUtilizacao(extratoDto, ref operadora), ds);
 				
-				if (ds != null && ds.Tables.Count > 0)
+				if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
 				{
 					documentDefs = new Telos.Collections.TelosArrayList(10);
 					documentPars = new Telos.Collections.TelosHashTable();
@@ -153,6 +156,8 @@ namespace PortalBelrevex
 							Response.AddHeader("content-length", telosPdfFile.Length.ToString());
 							Response.BinaryWrite(telosPdfFile);
 							Response.Flush();
+							Response.SuppressContent = true;
+							Response.End();
 						}
 					}
 					finally
@@ -180,9 +185,16 @@ namespace PortalBelrevex
 
 		public String GenerateReport(System.Data.DataSet objSet, String documentName, Telos.Collections.TelosHashTable subReports, Telos.Collections.TelosHashTable pars)
 		{
-			LoadReportDocument(objSet, documentName, subReports, pars);
-			MountFileInfo();
-			SaveReportDocument(0);
+			try
+			{
+				LoadReportDocument(objSet, documentName, subReports, pars);
+				MountFileInfo();
+				SaveReportDocument(0);
+			}
+			finally
+			{
+				if (telosCrtDoc != null) telosCrtDoc.Dispose();
+			}
 			return telosFileName;
 		}
 
@@ -241,6 +253,7 @@ namespace PortalBelrevex
 					subData = null;
 				}
 			}
+			SetParameters(pars, telosCrtDoc);
 		}
 
 		private void SetParameters(Telos.Collections.TelosHashTable pars, CrystalDecisions.CrystalReports.Engine.ReportDocument doc)
@@ -265,7 +278,7 @@ namespace PortalBelrevex
 			DateTime day = DateTime.Now;
 			String iVar = "_" + Convert.ToString(day.Second) + "_" + Convert.ToString(Convert.ToInt32((day.Hour + 1) / 3 + day.Minute + day.Second + 1) * 123);
 
-			telosFileName = "portal" + telosFileName + telosDocumentId + iVar;
+			telosFileName = "portal" + telosFileName + telosDocumentId + iVar + "_" + Guid.NewGuid().ToString("N");
 			telosFilePath = CAMINHO_REPORT;
 		}
 

@@ -26,6 +26,9 @@ namespace PortalBelrevex
 		protected System.Web.UI.WebControls.TextBox inputMensagem;
 		protected System.Web.UI.WebControls.Button EnviarButton;
 
+		// Um envio por vez escreve no log do dia.
+		private static readonly object travaLog = new object();
+
 		protected void Page_Load(object sender, System.EventArgs e)
 		{
 		}
@@ -58,7 +61,7 @@ namespace PortalBelrevex
 
                 System.Net.ServicePointManager.ServerCertificateValidationCallback = (s, certificate, chain, sslPolicyErrors) => sslPolicyErrors == System.Net.Security.SslPolicyErrors.None;
 
-                geraArqLog("");
+                lock (travaLog) geraArqLog("");
 
                 smtp.Send(Email);
 
@@ -69,7 +72,7 @@ namespace PortalBelrevex
             }
             catch (System.Exception ex)
             {
-                geraArqLog(ex.Message);
+                lock (travaLog) geraArqLog(ex.Message);
 
                 String msg = "";
 
@@ -89,7 +92,7 @@ namespace PortalBelrevex
 
         private void geraArqLog(String msg)
         {
-            String filepath = Server.MapPath(@"~/" + @"log-" + System.DateTime.Now.ToString("ddMMyyyy") + ".txt");
+            String filepath = Server.MapPath(@"~/App_Data/" + @"log-" + System.DateTime.Now.ToString("ddMMyyyy") + ".txt");
 
             if (!File.Exists(filepath))
             {

@@ -91,8 +91,9 @@ namespace PortalBelrevex
 					this.txtMatricula.Text = ((Entidades.Associado) Session["Associado"]).Matricula;
 					this.txtMatricula.Enabled = false;
 
-					// idx selects which registered e-mail to edit, and -1 means a new one; an
-					// index outside Emails throws and fails the load.
+					// idx selects which registered e-mail to edit, and -1 or no idx means a new
+					// one; an index outside Emails throws and fails the load.
+					Session["idxEmail"] = -1;
 					if ((Request.QueryString["idx"] != null))
 					{
 						int idx = System.Convert.ToInt32(Request.QueryString["idx"].ToString());
@@ -104,9 +105,9 @@ namespace PortalBelrevex
 					}
 				}
 			}
-			catch(Exception ex)
+			catch(Exception)
 			{
-				throw new Exception(ex.Message);
+				throw;
 			}
 		}
 
@@ -149,9 +150,9 @@ namespace PortalBelrevex
 						associado.Emails[idx].EmailAssociado = this.txtEmail.Text;
 					else
 					{
-						// With no index, the list is replaced by a single new entry, and any
-						// e-mails already held in session are dropped.
-						associado.Emails = new System.Collections.Generic.List<Entidades.Email>();
+						// With no index, the new e-mail is added after the ones already held in
+						// session.
+						if (associado.Emails == null) associado.Emails = new System.Collections.Generic.List<Entidades.Email>();
 						Entidades.Email email = new Entidades.Email();
 						email.EmailAssociado = this.txtEmail.Text;
 						associado.Emails.Add(email);

@@ -86,6 +86,7 @@ namespace PortalBelrevex
                     txtMatricula.Text = ((Associado)Session["Associado"]).Matricula;
                     txtMatricula.Enabled = false;
 
+                    Session["idxEndereco"] = -1;
                     if (Request.QueryString["idx"] != null)
                     {
                         string index = Request.QueryString["idx"].ToString();
@@ -129,9 +130,9 @@ namespace PortalBelrevex
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                throw new Exception(ex.Message);
+                throw;
             }
 
         }
@@ -201,7 +202,7 @@ namespace PortalBelrevex
                     }
                     else
                     {
-                        entAssociado.Enderecos = new System.Collections.Generic.List<Entidades.Endereco>();
+                        if (entAssociado.Enderecos == null) entAssociado.Enderecos = new System.Collections.Generic.List<Entidades.Endereco>();
                         Entidades.Endereco objEndereco = new Entidades.Endereco();
                         objEndereco.Logradouro = txtLogradouro.Text;
                         objEndereco.NumLogradouro = txtNumero.Text;

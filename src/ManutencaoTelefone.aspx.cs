@@ -99,6 +99,7 @@ namespace PortalBelrevex
 					this.txtMatricula.Text = ((Associado)Session["Associado"]).Matricula;
 					this.txtMatricula.Enabled = false;
 
+					Session["idxTelefone"] = -1;
 					if (Request.QueryString["idx"] != null)
 					{
 						int idx = Convert.ToInt32(Request.QueryString["idx"].ToString());
@@ -125,9 +126,9 @@ namespace PortalBelrevex
 					}
 				}
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
-				throw new Exception(ex.Message);
+				throw;
 			}
 		}
 
@@ -171,8 +172,7 @@ namespace PortalBelrevex
 
 				Transacoes.Associado trans = new Transacoes.Associado();
 
-				// With no idx in the query string this is null, which Convert turns into 0, so the
-				// first phone is edited.
+				// With no idx in the query string the page load left -1 here, so a new phone is added.
 				idx = Convert.ToInt32(Session["idxTelefone"]);
 
 				// The old DDD and number identify the record to replace; both are blank for a new
@@ -199,9 +199,8 @@ namespace PortalBelrevex
 					}
 					else
 					{
-						// A new phone replaces the whole session list with a list holding only
-						// this phone.
-						associado.Telefones = new List<Telefone>();
+						// A new phone is added to the session list, after the phones already there.
+						if (associado.Telefones == null) associado.Telefones = new List<Telefone>();
 						Telefone tel = new Telefone();
 						tel.Tipo = this.cmbTipo.SelectedValue;
 						tel.NumTelefone = this.txtNumero.Text;

@@ -104,9 +104,9 @@ namespace PortalBelrevex
 				}
 
 			}
-			catch(Exception exc)
+			catch(Exception)
 			{
-				throw new Exception(exc.Message);
+				throw;
 			}
 		}
 

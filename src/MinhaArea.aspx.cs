@@ -145,9 +145,9 @@ namespace PortalBelrevex
                     Response.Redirect("Default.aspx");
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                throw new Exception(ex.Message);
+                throw;
             }
         }
     }

@@ -73,9 +73,9 @@ namespace PortalBelrevex
 				else
 					simulacao.Enabled = false;
 			}
-			catch(Exception ex)
+			catch(Exception)
 			{
-				throw new Exception(ex.Message);
+				throw;
 			}
 		}
 
@@ -85,9 +85,9 @@ namespace PortalBelrevex
 			{
 				Response.Redirect("ExtratoUtilizacao.aspx");
 			}
-			catch(Exception ex)
+			catch(Exception)
 			{
-				throw new Exception(ex.Message);
+				throw;
 			}
 		}
 
@@ -97,9 +97,9 @@ namespace PortalBelrevex
 			{
 				Response.Redirect("SegundaViaBoleto.aspx");
 			}
-			catch(Exception ex)
+			catch(Exception)
 			{
-				throw new Exception(ex.Message);
+				throw;
 			}
 		}
 
@@ -109,9 +109,9 @@ namespace PortalBelrevex
 			{
 				Response.Redirect("ExtratoEmprestimo.aspx");
 			}
-			catch(Exception ex)
+			catch(Exception)
 			{
-				throw new Exception(ex.Message);
+				throw;
 			}
 		}
 		protected void demonstrativo_Click(object sender, System.EventArgs e)
@@ -120,9 +120,9 @@ namespace PortalBelrevex
 			{
 				Response.Redirect("DemonstrativoIR.aspx");
 			}
-			catch(Exception ex)
+			catch(Exception)
 			{
-				throw new Exception(ex.Message);
+				throw;
 			}
 		}
 		protected void demonstPag_Click(object sender, System.EventArgs e)
@@ -131,9 +131,9 @@ namespace PortalBelrevex
 			{
 				Response.Redirect("DemonstrativoPag.aspx");
 			}
-			catch(Exception ex)
+			catch(Exception)
 			{
-				throw new Exception(ex.Message);
+				throw;
 			}
 		}
 		protected void simulacao_Click(object sender, System.EventArgs e)
@@ -153,9 +153,9 @@ namespace PortalBelrevex
 			{
 				Response.Redirect("DownloadDocumentos.aspx");
 			}
-			catch(Exception ex)
+			catch(Exception)
 			{
-				throw new Exception(ex.Message);
+				throw;
 			}
 		}
 		protected void sair_Click(object sender, System.EventArgs e)
@@ -168,9 +168,9 @@ namespace PortalBelrevex
 				Session["Associado"] = null;
 				Response.Redirect("Default.aspx");
 			}
-			catch(Exception ex)
+			catch(Exception)
 			{
-				throw new Exception(ex.Message);
+				throw;
 			}
 		}
 
@@ -180,9 +180,9 @@ namespace PortalBelrevex
 			{
 				Response.Redirect("MinhaArea.aspx");
 			}
-			catch(Exception ex)
+			catch(Exception)
 			{
-				throw new Exception(ex.Message);
+				throw;
 			}
 		}
 	}

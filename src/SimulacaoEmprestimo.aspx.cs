@@ -123,9 +123,9 @@ namespace PortalBelrevex
 				txtMatricula.Text = ((Entidades.Associado) Session["Associado"]).Matricula;
 				txtMatricula.Enabled = false;
 			}
-			catch(Exception ex)
+			catch(Exception)
 			{
-				throw new Exception(ex.Message);
+				throw;
 			}
 		}
 
@@ -203,7 +203,7 @@ namespace PortalBelrevex
 				
 				
 
-				if (dsResult != null && dsResult.Tables.Count > 0)
+				if (dsResult != null && dsResult.Tables.Count > 0 && dsResult.Tables[0].Rows.Count > 0)
 				{
 
 					this.documentDefs           = new TelosArrayList(10);
@@ -242,6 +242,10 @@ namespace PortalBelrevex
 
                             // Força que todo o conteúdo do response seja escrito no arquivo.
                             Response.Flush();
+
+                            // Encerra a resposta, para que a página não seja escrita depois do PDF.
+                            Response.SuppressContent = true;
+                            Response.End();
                         }
                     }
                     finally
@@ -269,16 +273,23 @@ namespace PortalBelrevex
 		/// </summary>
 		public string GenerateReport(DataSet objSet, string documentName, TelosHashTable subReports, TelosHashTable pars)
 		{
-			LoadReportDocument(objSet, documentName, subReports, pars);
-			MountFileInfo();
-			SaveReportDocument(0);
+			try
+			{
+				LoadReportDocument(objSet, documentName, subReports, pars);
+				MountFileInfo();
+				SaveReportDocument(0);
+			}
+			finally
+			{
+				if (telosCrtDoc != null) telosCrtDoc.Dispose();
+			}
 
 			return telosFileName;
 		}
 	
 		/// <summary>
-		/// Binds the main data set first and then each subreport, and any failure is rethrown so no
-		/// file is exported.
+		/// Binds the main data set first, then each subreport and the parameters, and any failure is
+		/// rethrown so no file is exported.
 		/// </summary>
 		private void LoadReportDocument(DataSet objSet, string documentName, 
 			TelosHashTable subReports, TelosHashTable pars
@@ -346,6 +357,7 @@ namespace PortalBelrevex
 					subSet       = null;
 				}
 			}
+			SetParameters(pars, telosCrtDoc);
 		}
 
 		/// <summary>
@@ -370,7 +382,8 @@ namespace PortalBelrevex
 	
 		/// <summary>
 		/// Builds the export name from the clock, for example 14:25:30 gives (15/3 + 25 + 30 + 1) *
-		/// 123 = 7503, so the suffix is "_30_7503".
+		/// 123 = 7503, so the suffix is "_30_7503", followed by a new Guid so that requests in the
+		/// same second get files of their own.
 		/// </summary>
 		private void MountFileInfo()
 		{
@@ -379,7 +392,7 @@ namespace PortalBelrevex
 			string numLocal =  "_" + Convert.ToString(horaNow.Second) + "_" + Convert.ToString((Convert.ToInt32((horaNow.Hour + 1) / 3 + horaNow.Minute + horaNow.Second + 1) * 123));
 			// Appends to the current value of telosFileName, so the name keeps growing if this
 			// runs twice on the same page instance.
-			telosFileName = "portal" + telosFileName + telosDocumentId + numLocal;
+			telosFileName = "portal" + telosFileName + telosDocumentId + numLocal + "_" + Guid.NewGuid().ToString("N");
 			telosFilePath = CAMINHO_REPORT;
 		}
 

@@ -31,8 +31,12 @@ namespace PortalBelrevex.Tests
             string texto = File.ReadAllText(nova);
             Assert.Contains("Subject: Elogio - Carlos Lima", texto);
             Assert.Contains("Contato: carlos@exemplo.com - Mensagem: Atendimento excelente", texto);
-            string log = File.ReadAllText(Path.Combine(Raiz, "src", "log-" + DateTime.Now.ToString("ddMMyyyy") + ".txt"));
+            string arquivoLog = "log-" + DateTime.Now.ToString("ddMMyyyy") + ".txt";
+            string log = File.ReadAllText(Path.Combine(Raiz, "src", "App_Data", arquivoLog));
             Assert.Contains("Subject:Elogio - Carlos Lima\r\nBody:Contato: carlos@exemplo.com - Mensagem: Atendimento excelente", log);
+            // The site does not hand the log out.
+            Assert.DoesNotContain("Carlos Lima", n.Get(arquivoLog).Html);
+            Assert.DoesNotContain("Carlos Lima", n.Get("App_Data/" + arquivoLog).Html);
         }
 
         [Theory]

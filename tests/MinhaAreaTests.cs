@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace PortalBelrevex.Tests
@@ -101,6 +102,26 @@ namespace PortalBelrevex.Tests
             Assert.Equal("Rua Nova|21", Navegador.Consulta("SELECT logradouro || '|' || cod_cidade FROM saturno.endereco WHERE matricula = '2002'"));
             Assert.Equal("1|51", Navegador.Consulta("SELECT tipo || '|' || ddd FROM saturno.telefone WHERE matricula = '2002'"));
             Assert.Equal("joao@exemplo.com", Navegador.Consulta("SELECT email FROM saturno.email WHERE matricula = '2002'"));
+        }
+
+        [Fact]
+        public void IncluirEnderecoETelefoneNaoApagaOsQueOAssociadoJaTem()
+        {
+            Navegador n = Navegador.Maria().Get("MinhaArea.aspx");
+            int enderecos = Regex.Matches(n.Html, "ManutencaoEndereco.aspx\\?idx=").Count;
+            int telefones = Regex.Matches(n.Html, "ManutencaoTelefone.aspx\\?idx=").Count;
+
+            n.Get("ManutencaoEndereco.aspx?idx=-1").Post(Campos("__EVENTTARGET", "cmbUF", "cmbUF", "RS"), null);
+            n.Post(Campos("txtLogradouro", "Rua do Campo", "txtNumero", "3", "txtBairro", "Centro", "cmbCidade", "21", "txtCEP", "90010000"));
+            Assert.Contains("Endereço incluído com sucesso.", n.Texto("lblMensagem"));
+
+            // Without idx the page adds a phone.
+            n.Get("ManutencaoTelefone.aspx").Post(Campos("txtDDD", "61", "txtNumero", "999990000"));
+            Assert.Contains("Telefone incluído com sucesso.", n.Texto("lblMensagem"));
+
+            string minhaArea = n.Get("MinhaArea.aspx").Html;
+            Assert.Equal(enderecos + 1, Regex.Matches(minhaArea, "ManutencaoEndereco.aspx\\?idx=").Count);
+            Assert.Equal(telefones + 1, Regex.Matches(minhaArea, "ManutencaoTelefone.aspx\\?idx=").Count);
         }
 
         [Theory]

@@ -24,6 +24,7 @@ namespace PortalBelrevex.Tests
             Assert.Contains("CodigoCartao=1001001; Nome=Pedro Souza; Tipo=2; MesReferencia=11/2025", pdf);
             Assert.Contains("ValorPagoAssociado=24,00", pdf);
             Assert.Contains("LogoMarcaOperadora=(imagem de", pdf);
+            Assert.Contains("Parâmetro NomeOperadora: Belrevex", pdf);
         }
 
         [Fact]

@@ -25,6 +25,7 @@ namespace PortalBelrevex.Tests
             Assert.Contains("NumParcelas=12; Total=; QtdParcelas=12; ValorParcela=550,08; Valor=0,00", pdf);
             Assert.Contains("Emprestimo=502", pdf);
             Assert.Contains("LogoMarcaOperadora=(imagem de", pdf);
+            Assert.Contains("Parâmetro NomeOperadora: Belrevex", pdf);
         }
 
         [Fact]
@@ -53,6 +54,7 @@ namespace PortalBelrevex.Tests
             Assert.Contains("QtdParcelas=1; ValorPrimParcela=9108,00; MargemConsignada=Não", pdf);
             Assert.Contains("QtdParcelas=3; ValorPrimParcela=3072,29; MargemConsignada=Não", pdf);
             Assert.Contains("NomeAplic=Belrevex; LogoMarca=(imagem de", pdf);
+            Assert.Contains("Parâmetro NomeOperadora: Belrevex", pdf);
         }
 
         [Theory]
