@@ -61,7 +61,7 @@ namespace PortalBelrevex
 
                 System.Net.ServicePointManager.ServerCertificateValidationCallback = (s, certificate, chain, sslPolicyErrors) => sslPolicyErrors == System.Net.Security.SslPolicyErrors.None;
 
-                lock (travaLog) geraArqLog("");
+                geraArqLog("");
 
                 smtp.Send(Email);
 
@@ -72,7 +72,7 @@ namespace PortalBelrevex
             }
             catch (System.Exception ex)
             {
-                lock (travaLog) geraArqLog(ex.Message);
+                geraArqLog(ex.Message);
 
                 String msg = "";
 
@@ -94,40 +94,43 @@ namespace PortalBelrevex
         {
             String filepath = Server.MapPath(@"~/App_Data/" + @"log-" + System.DateTime.Now.ToString("ddMMyyyy") + ".txt");
 
-            if (!File.Exists(filepath))
+            lock (travaLog)
             {
-                using (FileStream fs = File.Create(filepath))
+                if (!File.Exists(filepath))
                 {
+                    using (FileStream fs = File.Create(filepath))
+                    {
+                    }
                 }
-            }
 
-            StreamWriter SW;
-            SW = File.AppendText(filepath);
+                StreamWriter SW;
+                SW = File.AppendText(filepath);
 
-            try
-            {
-                String text = string.Empty;
+                try
+                {
+                    String text = string.Empty;
 
-                String strUrlAtual = HttpContext.Current.Request.Url.AbsoluteUri.ToString();
+                    String strUrlAtual = HttpContext.Current.Request.Url.AbsoluteUri.ToString();
 
-                text = "#############################################################\r\n";
-                text += "Data:" + System.DateTime.Now.ToString("ddMMyyyy-HH:mm:ss") + "\r\n";
-                text += "URL:" + strUrlAtual + "\r\n";
-                text += "To:" + ConfigurationManager.AppSettings["EmailTo"] + "\r\n";
-                text += "From:" + ConfigurationManager.AppSettings["EmailTo"] + "\r\n";
-                text += "Subject:" + RadioButtonList1.SelectedValue.ToString() + " - " + inputNome.Text + "\r\n";
-                text += "Body:Contato: " + inputEmail.Text + " - Mensagem: " + inputMensagem.Text + "\r\n";
-                text += "Nome Servidor:" + ConfigurationManager.AppSettings["NomeServidor"] + "\r\n";
-                text += "Porta:" + ConfigurationManager.AppSettings["Porta"] + "\r\n";
-                text += "Email:" + ConfigurationManager.AppSettings["Email"] + "\r\n";
-                text += "Excessão:" + msg + "\r\n";
-                text += "\r\n\r\n";
-                SW.Write(text);
-                SW.Close();
-            }
-            finally
-            {
-                SW.Dispose();
+                    text = "#############################################################\r\n";
+                    text += "Data:" + System.DateTime.Now.ToString("ddMMyyyy-HH:mm:ss") + "\r\n";
+                    text += "URL:" + strUrlAtual + "\r\n";
+                    text += "To:" + ConfigurationManager.AppSettings["EmailTo"] + "\r\n";
+                    text += "From:" + ConfigurationManager.AppSettings["EmailTo"] + "\r\n";
+                    text += "Subject:" + RadioButtonList1.SelectedValue.ToString() + " - " + inputNome.Text + "\r\n";
+                    text += "Body:Contato: " + inputEmail.Text + " - Mensagem: " + inputMensagem.Text + "\r\n";
+                    text += "Nome Servidor:" + ConfigurationManager.AppSettings["NomeServidor"] + "\r\n";
+                    text += "Porta:" + ConfigurationManager.AppSettings["Porta"] + "\r\n";
+                    text += "Email:" + ConfigurationManager.AppSettings["Email"] + "\r\n";
+                    text += "Excessão:" + msg + "\r\n";
+                    text += "\r\n\r\n";
+                    SW.Write(text);
+                    SW.Close();
+                }
+                finally
+                {
+                    SW.Dispose();
+                }
             }
 
         }       
