@@ -75,15 +75,15 @@ namespace PortalBelrevex
                 else
                     simulacao.Enabled = false;
 
-                InfoSessao info = infoSessao = new InfoSessao();
+                infoSessao = new InfoSessao();
                 Functions funcoes = new Functions();
 
-                info.Contexto = funcoes.ObtemContexto();
-                Session["InfoSessao"] = info;
+                infoSessao.Contexto = funcoes.ObtemContexto();
+                Session["InfoSessao"] = infoSessao;
 
-                CAMINHO_RPT = ((TelosApplicationContext)info.Contexto.Session.Application).FullServerPath + "Rpt\\";
-                CAMINHO_REPORT = ((TelosApplicationContext)info.Contexto.Session.Application).FullAppPath + "Report\\";
-                CAMINHO_LOGO = ((TelosApplicationContext)info.Contexto.Session.Application).FullAppPath + "Estilos\\Imagens\\";
+                CAMINHO_RPT = ((TelosApplicationContext)infoSessao.Contexto.Session.Application).FullServerPath + "Rpt\\";
+                CAMINHO_REPORT = ((TelosApplicationContext)infoSessao.Contexto.Session.Application).FullAppPath + "Report\\";
+                CAMINHO_LOGO = ((TelosApplicationContext)infoSessao.Contexto.Session.Application).FullAppPath + "Estilos\\Imagens\\";
 
                 txtMatricula.Text = ((Entidades.Associado)Session["Associado"]).Matricula;
                 txtMatricula.Enabled = false;
@@ -182,14 +182,12 @@ namespace PortalBelrevex
 
                         if (File.Exists(CAMINHO_LOGO + ConfigurationManager.AppSettings["nomeLogomarca"]))
                         {
-                            byte[] imgLogo = new byte[5];
-
                             DataColumn newColumn = new DataColumn("logo");
 
-                            newColumn.DataType = imgLogo.GetType();
+                            newColumn.DataType = typeof(byte[]);
                             dsTethys.Tables["result"].Columns.Add(newColumn);
 
-                            imgLogo = TelosImage.SerializeAsArray(CAMINHO_LOGO + ConfigurationManager.AppSettings["nomeLogomarca"], ((InfoSessao)Session["InfoSessao"]).Contexto);
+                            byte[] imgLogo = TelosImage.SerializeAsArray(CAMINHO_LOGO + ConfigurationManager.AppSettings["nomeLogomarca"], ((InfoSessao)Session["InfoSessao"]).Contexto);
 
                             for (int i = 0; i < dsTethys.Tables["result"].Rows.Count; i++)
                             {
@@ -260,11 +258,10 @@ namespace PortalBelrevex
         /// <param name="pars">TelosHashTable com os parâmetros para o relatório.</param> 
         private void LoadReportDocument(DataSet objSet, String documentName, TelosHashTable subReports, TelosHashTable pars)
         {
-            Exception telosException;
             try { telosCrtDoc = new ReportDocument(); telosCrtDoc.Load(CAMINHO_RPT + documentName, OpenReportMethod.OpenReportByTempCopy); }
-            catch (Exception e) { telosException = e; throw telosException; }
+            catch (Exception e) { throw e; }
             try { telosCrtDoc.SetDataSource(objSet); objSet = null; }
-            catch (Exception e) { telosException = e; throw telosException; }
+            catch (Exception e) { throw e; }
 
             if (subReports != null && subReports.Count > 0)
             {
@@ -278,10 +275,10 @@ namespace PortalBelrevex
                     tmpSubSet = (DataSet)de.Value;
 
                     try { objSubDoc = telosCrtDoc.OpenSubreport(strTmpSub); }
-                    catch (Exception e) { telosException = e; throw telosException; }
+                    catch (Exception e) { throw e; }
 
                     try { objSubDoc.SetDataSource(tmpSubSet); }
-                    catch (Exception e) { telosException = e; throw telosException; }
+                    catch (Exception e) { throw e; }
 
                     objSubDoc = null;
                     tmpSubSet = null;
@@ -384,16 +381,11 @@ namespace PortalBelrevex
             DataColumn newColumn = null;
             DataRow newRow = null;
 
-            String val1 = "";
-            String val2 = "";
-
-            byte[] bImage = new byte[10];
-
-            newColumn = new DataColumn("NomeOperadora", val1.GetType());
+            newColumn = new DataColumn("NomeOperadora", typeof(String));
             dataTableHeader.Columns.Add(newColumn);
-            newColumn = new DataColumn("ComplNomeOperadora", val2.GetType());
+            newColumn = new DataColumn("ComplNomeOperadora", typeof(String));
             dataTableHeader.Columns.Add(newColumn);
-            newColumn = new DataColumn("LogoMarcaOperadora", bImage.GetType());
+            newColumn = new DataColumn("LogoMarcaOperadora", typeof(byte[]));
             dataTableHeader.Columns.Add(newColumn);
 
             newColumn = new DataColumn("TituloRelatorio", tituloRelatorio.GetType());
@@ -423,15 +415,11 @@ namespace PortalBelrevex
             DataColumn newColumn = null;
             DataRow newRow = null;
 
-            String val1 = "";
-            String val2 = "";
-            String val3 = "";
-
-            newColumn = new DataColumn("RotuloRodape", val1.GetType());
+            newColumn = new DataColumn("RotuloRodape", typeof(String));
             dataTableFooter.Columns.Add(newColumn);
-            newColumn = new DataColumn("Versao", val2.GetType());
+            newColumn = new DataColumn("Versao", typeof(String));
             dataTableFooter.Columns.Add(newColumn);
-            newColumn = new DataColumn("NomeRpt", val3.GetType());
+            newColumn = new DataColumn("NomeRpt", typeof(String));
             dataTableFooter.Columns.Add(newColumn);
 
             newRow = dataTableFooter.NewRow();

@@ -135,8 +135,7 @@ namespace PortalBelrevex
                 {
                     documentDefs = new TelosArrayList(10);
                     documentPars = new TelosHashTable();
-                    string _arqFinal = "";
-                    _arqFinal = GenerateReport(dsRes, "RptDemonstrativoPagAssociado.rpt", new TelosHashTable { { "RptSubHeader.rpt", DataSetHeader("Belrevex", "", "Demonstrativo de Pagamento") } }, documentPars);
+                    string _arqFinal = GenerateReport(dsRes, "RptDemonstrativoPagAssociado.rpt", new TelosHashTable { { "RptSubHeader.rpt", DataSetHeader("Belrevex", "", "Demonstrativo de Pagamento") } }, documentPars);
 
                     string _arquivo = Server.MapPath("Report/" + _arqFinal);
                     try
@@ -211,8 +210,6 @@ namespace PortalBelrevex
         private void LoadReportDocument(DataSet objSet, string documentName,
             TelosHashTable subReports, TelosHashTable pars)
         {
-            Exception ex;
-
             try
             {
                 this.telosCrtDoc = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
@@ -220,8 +217,7 @@ namespace PortalBelrevex
             }
             catch (Exception e)
             {
-                ex = e;
-                throw ex;
+                throw e;
             }
 
             try
@@ -232,8 +228,7 @@ namespace PortalBelrevex
             }
             catch (Exception e)
             {
-                ex = e;
-                throw ex;
+                throw e;
             }
 
             if (subReports != null &&
@@ -254,8 +249,7 @@ namespace PortalBelrevex
                     }
                     catch (Exception e)
                     {
-                        ex = e;
-                        throw ex;
+                        throw e;
                     }
 
                     try
@@ -264,8 +258,7 @@ namespace PortalBelrevex
                     }
                     catch (Exception e)
                     {
-                        ex = e;
-                        throw ex;
+                        throw e;
                     }
 
                     subReportDoc = null;
@@ -369,15 +362,13 @@ namespace PortalBelrevex
             DataTable dt = new DataTable("Header");
             DataColumn dc = null;
             DataRow drNovaLinha = null;
-            string valor = "";
-            byte[] imagem = new byte[10];
 
             //Colunas
-            dc = new DataColumn("NomeOperadora", valor.GetType());
+            dc = new DataColumn("NomeOperadora", typeof(string));
             dt.Columns.Add(dc);
-            dc = new DataColumn("ComplNomeOperadora", valor.GetType());
+            dc = new DataColumn("ComplNomeOperadora", typeof(string));
             dt.Columns.Add(dc);
-            dc = new DataColumn("LogoMarcaOperadora", imagem.GetType());
+            dc = new DataColumn("LogoMarcaOperadora", typeof(byte[]));
             dt.Columns.Add(dc);
             dc = new DataColumn("TituloRelatorio", tituloRelatorio.GetType());
             dt.Columns.Add(dc);

@@ -252,8 +252,6 @@ namespace PortalBelrevex
 
         private void LoadReportDocument(DataSet objSet, string documentName, TelosHashTable subReports, TelosHashTable pars)
         {
-			System.Exception objException;
-
 			try 
             {
                 this.telosCrtDoc = new ReportDocument();
@@ -262,8 +260,7 @@ namespace PortalBelrevex
             }
             catch(System.Exception e) 
             {
-                objException = e;
-                throw objException;
+                throw e;
             }
 
             try 
@@ -273,8 +270,7 @@ namespace PortalBelrevex
             }
             catch(System.Exception e) 
             {
-                objException = e;
-                throw objException;
+                throw e;
             }
 
             if (subReports != null &&
@@ -297,8 +293,7 @@ namespace PortalBelrevex
                     }
                     catch(System.Exception e) 
                     {
-                        objException = e;
-                        throw objException;
+                        throw e;
                     }
 
                     try 
@@ -307,8 +302,7 @@ namespace PortalBelrevex
                     }
                     catch(System.Exception e) 
                     {
-                        objException = e;
-                        throw objException;
+                        throw e;
                     }
                     
                     subReportDocument = null;
@@ -412,18 +406,15 @@ namespace PortalBelrevex
 			DataRow dtbRow = null;
 			
 			//Coluna: NomeOperadora
-			string strNomeOperadora = "";
-			dtbCol = new DataColumn("NomeOperadora", strNomeOperadora.GetType());
+			dtbCol = new DataColumn("NomeOperadora", typeof(string));
 			dtbHeader.Columns.Add(dtbCol);
 
 			//Coluna: ComplNomeOperadora
-			string strComplNomeOperadora = "";
-			dtbCol = new DataColumn("ComplNomeOperadora", strComplNomeOperadora.GetType());
+			dtbCol = new DataColumn("ComplNomeOperadora", typeof(string));
 			dtbHeader.Columns.Add(dtbCol);
 
 			//Coluna: LogoMarcaOperadora
-			byte[] bytesImagemConsignataria = new byte[10];
-			dtbCol = new DataColumn("LogoMarcaOperadora", bytesImagemConsignataria.GetType());
+			dtbCol = new DataColumn("LogoMarcaOperadora", typeof(byte[]));
 			dtbHeader.Columns.Add(dtbCol);
 
 			//Coluna: TituloRelatorio
@@ -460,18 +451,15 @@ namespace PortalBelrevex
 			DataRow dtbRow = null;
 			
 			//Coluna: RotuloRodape
-			string strRotuloRodape = "";
-			dtbCol = new DataColumn("RotuloRodape", strRotuloRodape.GetType());
+			dtbCol = new DataColumn("RotuloRodape", typeof(string));
 			dtbFooter.Columns.Add(dtbCol);
 
 			//Coluna: Versao
-			string strVersao = "";
-			dtbCol = new DataColumn("Versao", strVersao.GetType());
+			dtbCol = new DataColumn("Versao", typeof(string));
 			dtbFooter.Columns.Add(dtbCol);
 
 			//Coluna: NomeRpt
-			string strNomeRpt = "";
-			dtbCol = new DataColumn("NomeRpt", strNomeRpt.GetType());
+			dtbCol = new DataColumn("NomeRpt", typeof(string));
 			dtbFooter.Columns.Add(dtbCol);
 
 			//Linha simples com os footers

@@ -386,8 +386,7 @@ namespace PortalBelrevex
 							break;
 
 						case "LogoMarcaOperadora":
-							byte[] item = new byte[10];
-							dc.DataType = item.GetType();
+							dc.DataType = typeof(byte[]);
 							break;
 
 						case "Realizacao":
@@ -451,17 +450,13 @@ namespace PortalBelrevex
 			System.Data.DataColumn dc = null;
 			System.Data.DataRow dr = null;
 
-			String item1 = "";
-			String item2 = "";
-			byte[] item3 = new byte[10];
-
-			dc = new System.Data.DataColumn("NomeOperadora", item1.GetType());
+			dc = new System.Data.DataColumn("NomeOperadora", typeof(String));
 			dt.Columns.Add(dc);
 
-			dc = new System.Data.DataColumn("ComplNomeOperadora", item2.GetType());
+			dc = new System.Data.DataColumn("ComplNomeOperadora", typeof(String));
 			dt.Columns.Add(dc);
 
-			dc = new System.Data.DataColumn("LogoMarcaOperadora", item3.GetType());
+			dc = new System.Data.DataColumn("LogoMarcaOperadora", typeof(byte[]));
 			dt.Columns.Add(dc);
 
 			dc = new System.Data.DataColumn("TituloRelatorio", tituloRelatorio.GetType());

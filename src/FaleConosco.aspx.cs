@@ -74,9 +74,7 @@ namespace PortalBelrevex
             {
                 geraArqLog(ex.Message);
 
-                String msg = "";
-
-                msg = "Ocorreu um problema no envio do email: " + ex.Message;
+                String msg = "Ocorreu um problema no envio do email: " + ex.Message;
 
                 Response.Write("<script language=\"javascript\">window.alert('" + HttpUtility.JavaScriptStringEncode(msg) + "');</script>");
             }
@@ -103,16 +101,13 @@ namespace PortalBelrevex
                     }
                 }
 
-                StreamWriter SW;
-                SW = File.AppendText(filepath);
+                StreamWriter SW = File.AppendText(filepath);
 
                 try
                 {
-                    String text = string.Empty;
-
                     String strUrlAtual = HttpContext.Current.Request.Url.AbsoluteUri.ToString();
 
-                    text = "#############################################################\r\n";
+                    String text = "#############################################################\r\n";
                     text += "Data:" + System.DateTime.Now.ToString("ddMMyyyy-HH:mm:ss") + "\r\n";
                     text += "URL:" + strUrlAtual + "\r\n";
                     text += "To:" + ConfigurationManager.AppSettings["EmailTo"] + "\r\n";

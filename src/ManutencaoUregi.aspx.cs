@@ -113,7 +113,6 @@ namespace PortalBelrevex
 		protected void botao_Click(object sender, System.EventArgs e)
 		{
 			Entidades.Associado Assoc = new Entidades.Associado();
-			int nCod = 0;
 			
 			try
 			{

@@ -295,8 +295,6 @@ namespace PortalBelrevex
 			TelosHashTable subReports, TelosHashTable pars
 			)
 		{
-			Exception tEx;
-
 			try
 			{
 				telosCrtDoc = new ReportDocument();
@@ -306,8 +304,7 @@ namespace PortalBelrevex
 			}
 			catch(Exception ex1)
 			{
-				tEx = ex1;
-				throw tEx;
+				throw ex1;
 			}
 
 			try
@@ -317,8 +314,7 @@ namespace PortalBelrevex
 			}
 			catch (Exception ex2)
 			{
-				tEx = ex2;
-				throw tEx;
+				throw ex2;
 			}
 
 			// Each entry maps a subreport name to its own data set, and an empty or null table
@@ -339,8 +335,7 @@ namespace PortalBelrevex
 					}
 					catch(Exception ex1)
 					{
-						tEx = ex1;
-						throw tEx;
+						throw ex1;
 					}
 				
 					try
@@ -349,8 +344,7 @@ namespace PortalBelrevex
 					}
 					catch (Exception ex2)
 					{
-						tEx = ex2;
-						throw tEx;
+						throw ex2;
 					}
 
 					subRelatorio = null;
@@ -439,7 +433,7 @@ namespace PortalBelrevex
 			try
 			{
 				telosFileName  += ("." + ext);
-				telosCrtDoc.ExportToDisk(exportFormat,CAMINHO_REPORT+ @"" + telosFileName);
+				telosCrtDoc.ExportToDisk(exportFormat,CAMINHO_REPORT + telosFileName);
 				// Disposing after export releases the report engine's resources, and the field is
 				// reset so the document is not reused.
 				telosCrtDoc.Dispose();
@@ -459,13 +453,10 @@ namespace PortalBelrevex
 			DataColumn dtCol   = null;
 			DataRow dtRow      = null;
 
-			string nomeAplic    = "";
-			byte[] logoMarca    = new byte[10];
-
-			dtCol = new DataColumn("NomeAplic", nomeAplic.GetType());
+			dtCol = new DataColumn("NomeAplic", typeof(string));
 			dtHeader.Columns.Add(dtCol);
 
-			dtCol = new DataColumn("LogoMarca", logoMarca.GetType());
+			dtCol = new DataColumn("LogoMarca", typeof(byte[]));
 			dtHeader.Columns.Add(dtCol);
 
 			dtCol = new DataColumn("TituloRelatorio", tituloRelatorio.GetType());
@@ -497,17 +488,13 @@ namespace PortalBelrevex
 			DataColumn dtCol   = null;
 			DataRow dtRow      = null;
 
-			string  rotuloTraducao = "";
-			string  nomeVersao     = "";
-			string  nomeRelatorio  = "";
-
-			dtCol     = new DataColumn("RotuloRodape", rotuloTraducao.GetType());
+			dtCol     = new DataColumn("RotuloRodape", typeof(string));
 			dtFooter.Columns.Add(dtCol);
 
-			dtCol     = new DataColumn("Versao", nomeVersao.GetType());
+			dtCol     = new DataColumn("Versao", typeof(string));
 			dtFooter.Columns.Add(dtCol);
                  
-			dtCol     = new DataColumn("NomeRpt", nomeRelatorio.GetType());
+			dtCol     = new DataColumn("NomeRpt", typeof(string));
 			dtFooter.Columns.Add(dtCol);
 
 			dtRow = dtFooter.NewRow();
@@ -679,7 +666,6 @@ namespace PortalBelrevex
 				objRow["SalarioLiquido"] = row["SalarioLiquido"];
 				objRow["ValorMaximoPermitido"] = row["ValorMaximoPermitido"];
 				objRow["ValorSolicitado"] = row["ValorSolicitado"];
-				objRow["NumeroParcelas"] = row["NumeroParcelas"];
 				objRow["NumeroParcelas"] = row["NumeroParcelas"];
 				objRow["FQMSobreMaximo"] = row["FQMSobreMaximo"];
 				objRow["FQMSobreSolicitado"] = row["FQMSobreSolicitado"];
