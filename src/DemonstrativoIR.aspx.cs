@@ -314,7 +314,7 @@ namespace PortalBelrevex
             DateTime telosDate = DateTime.Now;
 
             String strSoma = "_" + Convert.ToString(telosDate.Second) + "_" +
-                Convert.ToString(Convert.ToInt32((telosDate.Hour + 1) / 3 + telosDate.Minute + telosDate.Second + 1) * 123);
+                Convert.ToString(((telosDate.Hour + 1) / 3 + telosDate.Minute + telosDate.Second + 1) * 123);
 
             telosFileName = "portal" + telosFileName + telosDocumentId + strSoma + "_" + Guid.NewGuid().ToString("N");
             telosFilePath = CAMINHO_REPORT;
@@ -473,7 +473,7 @@ namespace PortalBelrevex
 
                         case "DataPagamento":
                         case "DataVencimento":
-                            dColunaRel.DataType = DateTime.Now.GetType();
+                            dColunaRel.DataType = typeof(DateTime);
                             break;
 
                         case "ValorPago":

@@ -288,7 +288,7 @@ namespace PortalBelrevex
         {
             DateTime agora = DateTime.Now;
             string agoraStr = "_" + Convert.ToString(agora.Second) +
-                "_" + Convert.ToString(Convert.ToInt32(((agora.Hour + 1) / 3) + agora.Minute + agora.Second + 1) * 123);
+                "_" + Convert.ToString((((agora.Hour + 1) / 3) + agora.Minute + agora.Second + 1) * 123);
             this.telosFileName = "portal" + this.telosFileName + this.telosDocumentId +
                 agoraStr + "_" + Guid.NewGuid().ToString("N");
 

@@ -333,7 +333,7 @@ namespace PortalBelrevex
             // Worked example at 14:30:45: (14+1)/3 = 5, 5+30+45+1 = 81, 81*123 = 9963, giving
             // "_45_9963". Two requests at the same time of day get the same suffix, so a new
             // Guid follows it.
-            string strUniqueId = "_" + Convert.ToString(dtNow.Second) + "_" + Convert.ToString(Convert.ToInt32(((dtNow.Hour + 1) / 3) + dtNow.Minute + dtNow.Second + 1) * 123);
+            string strUniqueId = "_" + Convert.ToString(dtNow.Second) + "_" + Convert.ToString((((dtNow.Hour + 1) / 3) + dtNow.Minute + dtNow.Second + 1) * 123);
             // On a fresh page instance both fields are empty, so the name becomes
             // "portal_45_9963_" and the Guid.
             this.telosFileName = "portal" + this.telosFileName + this.telosDocumentId + strUniqueId + "_" + Guid.NewGuid().ToString("N");
@@ -531,7 +531,7 @@ namespace PortalBelrevex
 						case "DataSolicitacao": 
 						case "DataConcessao":
 						{
-							col.DataType = DateTime.Now.GetType();
+							col.DataType = typeof(DateTime);
 							break;
 						}
 						case "ValorSolicitado":

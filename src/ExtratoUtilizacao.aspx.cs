@@ -276,7 +276,7 @@ namespace PortalBelrevex
 		private void MountFileInfo()
 		{
 			DateTime day = DateTime.Now;
-			String iVar = "_" + Convert.ToString(day.Second) + "_" + Convert.ToString(Convert.ToInt32((day.Hour + 1) / 3 + day.Minute + day.Second + 1) * 123);
+			String iVar = "_" + Convert.ToString(day.Second) + "_" + Convert.ToString(((day.Hour + 1) / 3 + day.Minute + day.Second + 1) * 123);
 
 			telosFileName = "portal" + telosFileName + telosDocumentId + iVar + "_" + Guid.NewGuid().ToString("N");
 			telosFilePath = CAMINHO_REPORT;
@@ -390,7 +390,7 @@ namespace PortalBelrevex
 							break;
 
 						case "Realizacao":
-							dc.DataType = DateTime.Now.GetType();
+							dc.DataType = typeof(DateTime);
 							break;
 
 						default:

@@ -51,7 +51,7 @@ namespace PortalBelrevex
 				Email.To.Add(ConfigurationManager.AppSettings["EmailTo"]);
 
                 Email.From = new MailAddress(ConfigurationManager.AppSettings["EmailTo"]);
-                Email.Subject = RadioButtonList1.SelectedValue.ToString() + " - " + inputNome.Text;
+                Email.Subject = RadioButtonList1.SelectedValue + " - " + inputNome.Text;
                 Email.Body = "Contato: " + inputEmail.Text + " - Mensagem: " + inputMensagem.Text;
 
                 SmtpClient smtp = new SmtpClient(ConfigurationManager.AppSettings["NomeServidor"], Convert.ToInt32(ConfigurationManager.AppSettings["Porta"]));
@@ -105,14 +105,14 @@ namespace PortalBelrevex
 
                 try
                 {
-                    String strUrlAtual = HttpContext.Current.Request.Url.AbsoluteUri.ToString();
+                    String strUrlAtual = HttpContext.Current.Request.Url.AbsoluteUri;
 
                     String text = "#############################################################\r\n";
                     text += "Data:" + System.DateTime.Now.ToString("ddMMyyyy-HH:mm:ss") + "\r\n";
                     text += "URL:" + strUrlAtual + "\r\n";
                     text += "To:" + ConfigurationManager.AppSettings["EmailTo"] + "\r\n";
                     text += "From:" + ConfigurationManager.AppSettings["EmailTo"] + "\r\n";
-                    text += "Subject:" + RadioButtonList1.SelectedValue.ToString() + " - " + inputNome.Text + "\r\n";
+                    text += "Subject:" + RadioButtonList1.SelectedValue + " - " + inputNome.Text + "\r\n";
                     text += "Body:Contato: " + inputEmail.Text + " - Mensagem: " + inputMensagem.Text + "\r\n";
                     text += "Nome Servidor:" + ConfigurationManager.AppSettings["NomeServidor"] + "\r\n";
                     text += "Porta:" + ConfigurationManager.AppSettings["Porta"] + "\r\n";

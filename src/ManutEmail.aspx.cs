@@ -96,7 +96,7 @@ namespace PortalBelrevex
 					Session["idxEmail"] = -1;
 					if ((Request.QueryString["idx"] != null))
 					{
-						int idx = System.Convert.ToInt32(Request.QueryString["idx"].ToString());
+						int idx = System.Convert.ToInt32(Request.QueryString["idx"]);
 						// Stored in session because the click handler reads it on postback, when
 						// the query string may not be available.
 						Session["idxEmail"] = idx;

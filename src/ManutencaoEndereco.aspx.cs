@@ -89,12 +89,12 @@ namespace PortalBelrevex
                     Session["idxEndereco"] = -1;
                     if (Request.QueryString["idx"] != null)
                     {
-                        string index = Request.QueryString["idx"].ToString();
+                        string index = Request.QueryString["idx"];
                         int idx = Convert.ToInt32(index.Split('_')[0]);
                         Session["idxEndereco"] = idx;
                         if (idx > -1)
                         {
-                            Session["seqEndereco"] = Request.QueryString["idx"].ToString().Split('_')[1];
+                            Session["seqEndereco"] = Request.QueryString["idx"].Split('_')[1];
                             txtLogradouro.Text = ((Associado)Session["Associado"]).Enderecos[idx].Logradouro;
                             txtNumero.Text = ((Associado)Session["Associado"]).Enderecos[idx].NumLogradouro;
                             txtCompl.Text = ((Associado)Session["Associado"]).Enderecos[idx].ComplLogradouro;

@@ -102,7 +102,7 @@ namespace PortalBelrevex
 					Session["idxTelefone"] = -1;
 					if (Request.QueryString["idx"] != null)
 					{
-						int idx = Convert.ToInt32(Request.QueryString["idx"].ToString());
+						int idx = Convert.ToInt32(Request.QueryString["idx"]);
 						// Saved for the postback; -1 or no idx means a new phone, and other values
 						// must be valid positions in Telefones.
 						Session["idxTelefone"] = idx;

@@ -101,7 +101,7 @@ namespace PortalBelrevex
 			// The cedent CNPJ is read from the context's CustomValue hashtable under
 			// "CNPOperadora". It is set even when no charge is found, and a missing key fails the
 			// whole load.
-			cedente.InnerText = "CNPJ Cedente: "+((Hashtable)((Telos.Context.TelosThreadContext)objInfoSessao.Contexto).CustomValue)["CNPOperadora"].ToString();
+			cedente.InnerText = "CNPJ Cedente: "+objInfoSessao.Contexto.CustomValue["CNPOperadora"].ToString();
 			if (strRetorno != null && strRetorno != "")
 			{
 				sb.Append("<table width='100%' border='0' cellspacing='10'>");

@@ -383,7 +383,7 @@ namespace PortalBelrevex
 		{
 			DateTime horaNow = DateTime.Now;
 
-			string numLocal =  "_" + Convert.ToString(horaNow.Second) + "_" + Convert.ToString((Convert.ToInt32((horaNow.Hour + 1) / 3 + horaNow.Minute + horaNow.Second + 1) * 123));
+			string numLocal =  "_" + Convert.ToString(horaNow.Second) + "_" + Convert.ToString(((horaNow.Hour + 1) / 3 + horaNow.Minute + horaNow.Second + 1) * 123);
 			// Appends to the current value of telosFileName, so the name keeps growing if this
 			// runs twice on the same page instance.
 			telosFileName = "portal" + telosFileName + telosDocumentId + numLocal + "_" + Guid.NewGuid().ToString("N");
@@ -559,7 +559,7 @@ namespace PortalBelrevex
 							dc.DataType = Type.GetType("System.Int32");
 							break;
 						case "DataSimulacao":
-							dc.DataType = DateTime.Now.GetType();
+							dc.DataType = typeof(DateTime);
 							break;
 						case "SalarioBruto":
 							dc.DataType = Type.GetType("System.Decimal");
