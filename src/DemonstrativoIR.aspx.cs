@@ -112,16 +112,16 @@ namespace PortalBelrevex
                 demonstrativoIR.Matricula = txtMatricula.Text.Trim().Length == 0 ? "0" : txtMatricula.Text.Trim();
                 demonstrativoIR.Ano = Convert.ToInt32(txtAno.Text.Trim().Replace(".", "").Replace("/", "")) -1;
 
-                Transacoes.DemonstrativoIR DemonstrativoIR = new Transacoes.DemonstrativoIR();
+                Transacoes.DemonstrativoIR objTransacao = new Transacoes.DemonstrativoIR();
 
                 dsSaturno = CriaDataSet();
                 dsSaturnoSub = CriaDataSet();
 
-                dsTethys = DemonstrativoIR.GeraDemonstrativoEmprestimo(demonstrativoIR);
+                dsTethys = objTransacao.GeraDemonstrativoEmprestimo(demonstrativoIR);
                 
                 try
                 {
-                    PreencheDataSet(DemonstrativoIR.GeraDemonstrativo(demonstrativoIR), dsSaturno, dsSaturnoSub);
+                    PreencheDataSet(objTransacao.GeraDemonstrativo(demonstrativoIR), dsSaturno, dsSaturnoSub);
                 }
                 catch (Exception ex)
                 {
@@ -250,7 +250,7 @@ namespace PortalBelrevex
 
         #region Funções Relatório
         /// <summary>
-        /// Carrega int documento e subrelatórios, adicionando as informações contidas nos DataSet's.
+        /// Carrega o documento e subrelatórios, adicionando as informações contidas nos DataSet's.
         /// </summary>
         /// <param name="objSet">Objeto DataSet com as informações a serem impressas no relatório.</param>
         /// <param name="documentName">Nome do relatório (nome do arquivo com extensão).</param>

@@ -80,7 +80,7 @@ namespace PortalBelrevex
                 //recupera as variáveis de ambiente
                 infoSessao = new InfoSessao();
 
-                //recupera o livewire
+                //recupera o contexto
                 Functions funcoes = new Functions();
                 infoSessao.Contexto = funcoes.ObtemContexto();
 

@@ -275,10 +275,10 @@ namespace PortalBelrevex
 
 		private void MountFileInfo()
 		{
-			DateTime day = DateTime.Now;
-			String iVar = "_" + Convert.ToString(day.Second) + "_" + Convert.ToString(((day.Hour + 1) / 3 + day.Minute + day.Second + 1) * 123);
+			DateTime agora = DateTime.Now;
+			String sufixo = "_" + Convert.ToString(agora.Second) + "_" + Convert.ToString(((agora.Hour + 1) / 3 + agora.Minute + agora.Second + 1) * 123);
 
-			telosFileName = "portal" + telosFileName + telosDocumentId + iVar + "_" + Guid.NewGuid().ToString("N");
+			telosFileName = "portal" + telosFileName + telosDocumentId + sufixo + "_" + Guid.NewGuid().ToString("N");
 			telosFilePath = CAMINHO_REPORT;
 		}
 

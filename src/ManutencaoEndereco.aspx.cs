@@ -63,7 +63,7 @@ namespace PortalBelrevex
                     //recupera as variáveis de ambiente
                     InfoSessao infoSessao = new InfoSessao();
 
-                    //recupera o livewire
+                    //recupera o contexto
                     Functions funcoes = new Functions();
                     infoSessao.Contexto = funcoes.ObtemContexto();
 
@@ -180,7 +180,7 @@ namespace PortalBelrevex
 
                 idx = Convert.ToInt32(Session["idxEndereco"]);
 
-                string _resultado = cmnAssociado.RealizaManutancaoEndereco(entAssociado, (idx > -1 ? Session["seqEndereco"].ToString() : ""),
+                string _resultado = cmnAssociado.RealizaManutencaoEndereco(entAssociado, (idx > -1 ? Session["seqEndereco"].ToString() : ""),
                     txtLogradouro.Text, txtNumero.Text, txtCompl.Text, txtBairro.Text, txtCEP.Text.Replace("-",""), cmbCidade.SelectedValue, txtRef.Text);
                 if (_resultado.IndexOf("sucesso") > -1)
                 {

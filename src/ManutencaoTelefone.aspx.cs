@@ -177,7 +177,7 @@ namespace PortalBelrevex
 
 				// The old DDD and number identify the record to replace; both are blank for a new
 				// phone.
-				string msg = trans.RealizaManutancaoTelefone(associado, this.cmbTipo.SelectedValue,
+				string msg = trans.RealizaManutencaoTelefone(associado, this.cmbTipo.SelectedValue,
 					((idx > -1) ? associado.Telefones[idx].DddTelefone : ""),
 							((idx > -1) ? associado.Telefones[idx].NumTelefone.Replace("-","").Replace("(","").Replace(")","") : ""), 
 							this.txtDDD.Text, this.txtNumero.Text.Replace("-", "").Replace("(", "").Replace(")", ""));

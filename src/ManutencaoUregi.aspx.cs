@@ -128,7 +128,7 @@ namespace PortalBelrevex
 				Assoc = (Entidades.Associado)Session["Associado"];
 
 				Transacoes.Associado objAssociado = new Transacoes.Associado();
-				string sMensagem = objAssociado.RealizaManutancaoUregi(Assoc, cmbUregi.SelectedValue);
+				string sMensagem = objAssociado.RealizaManutencaoUregi(Assoc, cmbUregi.SelectedValue);
 
 				// Success is detected only by the substring "sucesso" in the returned message. Any
 				// other text is shown in red as an error.

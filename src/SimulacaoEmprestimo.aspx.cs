@@ -135,7 +135,7 @@ namespace PortalBelrevex
 		/// </summary>
 		protected void botao_Click(object sender, System.EventArgs e)
 		{
-			Entidades.SimulacaoEmprestimo simulacao = new Entidades.SimulacaoEmprestimo();
+			Entidades.SimulacaoEmprestimo entSimulacao = new Entidades.SimulacaoEmprestimo();
 			DataSet dsResult = null;
 			DataSet dsSub = null;
 			try 
@@ -179,21 +179,21 @@ namespace PortalBelrevex
 					
 				// The empty case was already rejected above, so the trimmed text is what gets used
 				// here.
-				simulacao.Matricula = this.txtMatricula.Text.Trim().Length == 0 ?  "0" : this.txtMatricula.Text.Trim();
+				entSimulacao.Matricula = this.txtMatricula.Text.Trim().Length == 0 ?  "0" : this.txtMatricula.Text.Trim();
 				if (this.DropDownList1.SelectedValue == "1")
-					simulacao.Fundo = "1";
+					entSimulacao.Fundo = "1";
 				else if (this.DropDownList1.SelectedValue == "2")
-					simulacao.Fundo = "2";
-				simulacao.SalarioLiquido = System.Convert.ToDecimal(this.txtSalarioLiquido.Text.Trim());
-				simulacao.ValorEmprestimo = System.Convert.ToDecimal(this.txtValorEmprestimo.Text.Trim());
-				simulacao.NumeroParcelas = System.Convert.ToInt32(this.txtNumeroParcelas.Text.Trim());
+					entSimulacao.Fundo = "2";
+				entSimulacao.SalarioLiquido = System.Convert.ToDecimal(this.txtSalarioLiquido.Text.Trim());
+				entSimulacao.ValorEmprestimo = System.Convert.ToDecimal(this.txtValorEmprestimo.Text.Trim());
+				entSimulacao.NumeroParcelas = System.Convert.ToInt32(this.txtNumeroParcelas.Text.Trim());
 
 				
 
 				Transacoes.SimulacaoEmprestimo transaction = new Transacoes.SimulacaoEmprestimo();
 				dsResult = CriaDataSet();
 				dsSub = CriaDataSetSubRel();
-				PreencheDataSet(transaction.GeraSimulacaoEmprestimo(simulacao), dsResult, dsSub);
+				PreencheDataSet(transaction.GeraSimulacaoEmprestimo(entSimulacao), dsResult, dsSub);
 				TelosHashTable subReports = new TelosHashTable(3);
 				// The key must match the subreport's name inside RptSimulacaoEmprestimo.rpt,
 				// because OpenSubreport looks it up by that name.

@@ -9,7 +9,7 @@ namespace Transacoes
     /// </summary>
     public class Associado
     {
-        public string RealizaManutancaoUregi(Entidades.Associado associado, string codUregi)
+        public string RealizaManutencaoUregi(Entidades.Associado associado, string codUregi)
         {
             try
             {
@@ -23,7 +23,7 @@ namespace Transacoes
             }
         }
 
-        public string RealizaManutancaoEndereco(Entidades.Associado associado, string seq, string logradouro, string numero,
+        public string RealizaManutencaoEndereco(Entidades.Associado associado, string seq, string logradouro, string numero,
             string complemento, string bairro, string cep, string codCidade, string referencia)
         {
             try
@@ -47,7 +47,7 @@ namespace Transacoes
             }
         }
 
-        public string RealizaManutancaoTelefone(Entidades.Associado associado, string tipo, string dddAntigo, string numeroAntigo,
+        public string RealizaManutencaoTelefone(Entidades.Associado associado, string tipo, string dddAntigo, string numeroAntigo,
             string ddd, string numero)
         {
             try
@@ -69,7 +69,7 @@ namespace Transacoes
             }
         }
 
-        public string RealizaManutancaoEmail(Entidades.Associado associado, string emailAntigo, string email)
+        public string RealizaManutencaoEmail(Entidades.Associado associado, string emailAntigo, string email)
         {
             try
             {

@@ -28,7 +28,7 @@ namespace PortalBelrevex
 
 {
 	/// <summary>
-	/// Summary description for ManutEmail.
+	/// Summary description for ManutencaoEmail.
 	/// </summary>
 	public class ManutencaoEmail : System.Web.UI.Page
 	{
@@ -136,7 +136,7 @@ namespace PortalBelrevex
 
 				Transacoes.Associado transaction = new Transacoes.Associado();
 				idx = System.Convert.ToInt32(Session["idxEmail"]);
-				string resposta = transaction.RealizaManutancaoEmail(associado, (idx > -1 ? associado.Emails[idx].EmailAssociado : ""), this.txtEmail.Text);
+				string resposta = transaction.RealizaManutencaoEmail(associado, (idx > -1 ? associado.Emails[idx].EmailAssociado : ""), this.txtEmail.Text);
 
 				// Success is detected by the word "sucesso" in the reply text, so any other reply
 				// is shown in red as an error.
