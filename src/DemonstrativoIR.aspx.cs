@@ -440,7 +440,7 @@ namespace PortalBelrevex
         {
             TelosArrayList array = new TelosArrayList(100);
             DataSet dsRelatorio = new DataSet("Objects");
-            DataTable dtRelatorio = new DataTable("Result"); ;
+            DataTable dtRelatorio = new DataTable("Result");
 
             array.Clear();
 

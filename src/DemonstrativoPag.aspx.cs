@@ -391,36 +391,36 @@ namespace PortalBelrevex
 
         private DataSet CriaDataSet()
         {
-            TelosArrayList _parametroTmp = new TelosArrayList(100);
+            TelosArrayList colunas = new TelosArrayList(100);
             DataSet result = new DataSet("Objects");
-            DataTable result1 = new DataTable("Result");
+            DataTable dtResult = new DataTable("Result");
 
-            _parametroTmp.Clear();
-            _parametroTmp.Add("Matricula");
-            _parametroTmp.Add("NomeTitular");
-            _parametroTmp.Add("CPF");
-            _parametroTmp.Add("Email");
-            _parametroTmp.Add("Telefone");
-            _parametroTmp.Add("Endereco");
-            _parametroTmp.Add("Competencia");
-            _parametroTmp.Add("MensalidadeTitular");
-            _parametroTmp.Add("MensalidadeDependente");
-            _parametroTmp.Add("TaxaUnimed");
-            _parametroTmp.Add("Coparticipacao");
-            _parametroTmp.Add("Odontologia");
-            _parametroTmp.Add("SeguroVida");
+            colunas.Clear();
+            colunas.Add("Matricula");
+            colunas.Add("NomeTitular");
+            colunas.Add("CPF");
+            colunas.Add("Email");
+            colunas.Add("Telefone");
+            colunas.Add("Endereco");
+            colunas.Add("Competencia");
+            colunas.Add("MensalidadeTitular");
+            colunas.Add("MensalidadeDependente");
+            colunas.Add("TaxaUnimed");
+            colunas.Add("Coparticipacao");
+            colunas.Add("Odontologia");
+            colunas.Add("SeguroVida");
 
 
             DataColumn dc;
-            for (int i = 0; i < _parametroTmp.Count; i++)
+            for (int i = 0; i < colunas.Count; i++)
             {
-                if (!result1.Columns.Contains(Convert.ToString(_parametroTmp[i])))
+                if (!dtResult.Columns.Contains(Convert.ToString(colunas[i])))
                 {
-                    dc = new DataColumn(Convert.ToString(_parametroTmp[i]));
-                    result1.Columns.Add(dc);
+                    dc = new DataColumn(Convert.ToString(colunas[i]));
+                    dtResult.Columns.Add(dc);
                 }
             }
-            result.Tables.Add(result1);
+            result.Tables.Add(dtResult);
             return result;
         }
 

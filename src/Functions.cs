@@ -46,7 +46,7 @@ namespace PortalBelrevex{
         internal static void DisableOnClick(ImageButton btn){
             // Disables the button on the client before posting back, so a second click cannot send
             // the form again.
-            btn.Attributes.Add("onclick", ("this.disabled=true;"+btn.Page.ClientScript.GetPostBackEventReference(btn, "").ToString()));
+            btn.Attributes.Add("onclick", ("this.disabled=true;"+btn.Page.ClientScript.GetPostBackEventReference(btn, "")));
         }
 
 

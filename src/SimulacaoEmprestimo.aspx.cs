@@ -514,7 +514,7 @@ namespace PortalBelrevex
 		private DataSet CriaDataSet()
 		{
 			TelosArrayList objColunas = new TelosArrayList(100);
-			DataSet dtRetorno                = new DataSet("Objects");
+			DataSet dsRetorno                = new DataSet("Objects");
 			DataTable dtResult                = new DataTable("Result");
 			objColunas.Clear();
 			objColunas.Add("NomeAssociado");
@@ -602,8 +602,8 @@ namespace PortalBelrevex
 
 			}
 			
-			dtRetorno.Tables.Add(dtResult);
-			return dtRetorno;
+			dsRetorno.Tables.Add(dtResult);
+			return dsRetorno;
 		}
 		/// <summary>
 		/// Has the same table name and column types as the matching columns in CriaDataSet, because
@@ -612,7 +612,7 @@ namespace PortalBelrevex
 		private DataSet CriaDataSetSubRel()
 		{
 			TelosArrayList objColunas = new TelosArrayList(100);
-			DataSet dtRetorno                = new DataSet("Objects");
+			DataSet dsRetorno                = new DataSet("Objects");
 			DataTable dtResult                = new DataTable("Result");
 			objColunas.Clear();
 			objColunas.Add("QtdParcelas");
@@ -645,8 +645,8 @@ namespace PortalBelrevex
 
 			}
 			
-			dtRetorno.Tables.Add(dtResult);
-			return dtRetorno;
+			dsRetorno.Tables.Add(dtResult);
+			return dsRetorno;
 		}
 
 		/// <summary>
