@@ -55,11 +55,6 @@ namespace Telos.Context
         public string FullAppPath { get { return AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\') + Path.DirectorySeparatorChar; } }
         public string FullServerPath { get { return FullAppPath; } }
     }
-
-    public class TelosThreadContext
-    {
-        public Hashtable CustomValue = new Hashtable();
-    }
 }
 
 namespace Telos.Server.Context
@@ -73,9 +68,10 @@ namespace Telos.Server.Context
         public string UserCulture { get; set; }
     }
 
-    public class TelosThreadContext : Telos.Context.TelosThreadContext
+    public class TelosThreadContext
     {
         public TelosThreadContext(TelosSessionContext session) { Session = session; }
+        public Hashtable CustomValue = new Hashtable();
         public TelosSessionContext Session { get; private set; }
     }
 }
@@ -86,7 +82,7 @@ namespace Telos.Server.IO
 
     public static class TelosImage
     {
-        public static byte[] SerializeAsArray(string caminho, Telos.Context.TelosThreadContext contexto)
+        public static byte[] SerializeAsArray(string caminho, Telos.Server.Context.TelosThreadContext contexto)
         {
             return File.ReadAllBytes(caminho);
         }
@@ -109,7 +105,7 @@ namespace Telos.Br
     {
         private string digitos = "";
 
-        public Cnp(Telos.Context.TelosThreadContext contexto) { }
+        public Cnp(Telos.Server.Context.TelosThreadContext contexto) { }
 
         public bool Exists(string valor)
         {
@@ -143,7 +139,7 @@ namespace Telos.Br
     {
         private string digitos = "";
 
-        public CEP(Telos.Context.TelosThreadContext contexto) { }
+        public CEP(Telos.Server.Context.TelosThreadContext contexto) { }
 
         public bool Exists(string valor)
         {
